@@ -11,6 +11,7 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
 using Box.Backstage.Forms;
 using Box.Backstage.Managers;
+using Box.OutLook_AddIn.Util;
 
 namespace Box.OutLook_AddIn
 {
@@ -48,6 +49,45 @@ namespace Box.OutLook_AddIn
             {
                 boxNetLoginButton.Caption = caption;
             }
+        }
+
+        /// <summary>
+        /// Builds the add-in's bar on the explorer's command bars: the logo, then a menu with the
+        /// sign-in, settings, web account, send file and help buttons, each with its click handler.
+        /// </summary>
+        public void CreateBoxCommandBar(CommandBars commandBars)
+        {
+            outLookCommandBars = commandBars;
+            boxDotNetComandBar = outLookCommandBars.Add(BOX_COMMAND_BAR_NAME, MsoBarPosition.msoBarTop, false, true);
+            boxDotNetComandBar.Visible = true;
+
+            Icon icon = CommonFunctions.GetObject("share_from_box1") as Icon;
+            boxNetLogo = (CommandBarButton)boxDotNetComandBar.Controls.Add(MsoControlType.msoControlButton, missing, missing, missing, true);
+            boxNetLogo.Style = MsoButtonStyle.msoButtonIcon;
+            boxNetLogo.TooltipText = CommonFunctions.GetString("Box");
+            SetImage(boxNetLogo, icon);
+            boxNetLogo.Click += boxNetLogo_Click;
+
+            boxNetDropDown = (CommandBarPopup)boxDotNetComandBar.Controls.Add(MsoControlType.msoControlPopup, missing, missing, missing, true);
+            boxNetDropDown.Caption = BOX_DROPDOWN_NAME;
+
+            bool signedIn = ServiceLocator.Instance.GetService<IAuthenticationService>().IsAuthenticated();
+            boxNetLoginButton = AddMenuButton(CommonFunctions.GetString(signedIn ? "SignOut" : "RibbonSignIn"), boxNetLoginButton_Click);
+            boxNetSettingsButton = AddMenuButton(CommonFunctions.GetString("RibbonSettings"), boxNetSettingsButton_Click);
+            boxNetAccessWebAccountButton = AddMenuButton(CommonFunctions.GetString("RibbonBrowseBox"), boxNetAccessWebAccountButton_Click);
+            boxNetSendFileButton = AddMenuButton(CommonFunctions.GetString("RibbonShareFromBox"), boxNetSendFileButton_Click);
+            boxNetHelpButton = AddMenuButton(CommonFunctions.GetString("SettingsHelpTab"), boxNetHelpButton_Click);
+            boxNetHelpButton.BeginGroup = true;
+        }
+
+        private CommandBarButton AddMenuButton(string caption, _CommandBarButtonEvents_ClickEventHandler handler)
+        {
+            var button = (CommandBarButton)boxNetDropDown.Controls.Add(MsoControlType.msoControlButton, missing, missing, missing, true);
+            button.Style = MsoButtonStyle.msoButtonCaption;
+            button.Caption = caption;
+            button.Tag = caption;
+            button.Click += handler;
+            return button;
         }
 
         // -----------------------  Click Handlers  ------------------
@@ -119,7 +159,7 @@ namespace Box.OutLook_AddIn
                 {
                     // Releasing the runtime callable wrapper frees the COM reference at once
                     // instead of waiting for GC. The window itself stays open.
-                    Marshal.ReleaseComObject(emailItem);
+                    OutlookUtils.ReleaseComObject(emailItem);
                 }
             }
         }
@@ -131,6 +171,7 @@ namespace Box.OutLook_AddIn
 
         private void boxNetHelpButton_Click(CommandBarButton Ctrl, ref bool CancelDefault)
         {
+            CommonUtils.Browse(Constants.BOX_SUPPORT_URL);
         }
 
         // -----------------------  Icon Setters  ------------------
@@ -164,7 +205,7 @@ namespace Box.OutLook_AddIn
                 Image image;
                 // Index 0 is the only image, the one just added.
                 image = imageList.Images[0];
-                button.Picture = ConvertImage.Convert(image);
+                button.Picture = CurrentHost.GetIPictureDispFromPicture(image);
 
                 // Generate the Mask which allows transparency.
 
@@ -188,7 +229,7 @@ namespace Box.OutLook_AddIn
                 }
 
                 // Set the Mask Picture
-                button.Mask = ConvertImage.Convert(bitmapImage);
+                button.Mask = CurrentHost.GetIPictureDispFromPicture(bitmapImage);
             }
             catch (System.Exception e)
             {

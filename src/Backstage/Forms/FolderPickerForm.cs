@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Box.Backstage.Controls;
-using Box.Backstage.Fetchers;
 using Box.Backstage.Services;
 using Box.Backstage.Managers;
 using Box.Backstage.Utils;

@@ -126,7 +126,7 @@ namespace Box.Backstage.Managers
                 finally
                 {
                     // Releases the inspector COM reference so the add-in does not hold it open.
-                    Marshal.ReleaseComObject(inspector);
+                    OutlookUtils.ReleaseComObject(inspector);
                     inspector = null;
                 }
             }
@@ -362,7 +362,7 @@ namespace Box.Backstage.Managers
                         {
                             if (attachment != null)
                             {
-                                Marshal.ReleaseComObject(attachment);
+                                OutlookUtils.ReleaseComObject(attachment);
                                 attachment = null;
                             }
                         }
@@ -373,7 +373,7 @@ namespace Box.Backstage.Managers
             {
                 if (attachments != null)
                 {
-                    Marshal.ReleaseComObject(attachments);
+                    OutlookUtils.ReleaseComObject(attachments);
                     attachments = null;
                 }
             }

@@ -6,14 +6,9 @@ using System.Drawing;
 using System.Security.Permissions;
 using Box.Backstage.Controls;
 using Box.Backstage.Managers;
-using Box.OutLook_AddIn.Skins;
 using Box.FileSharing;
-using Box.OutLook_AddIn.OutLookUtils;
 using Box.Backstage.Services;
-using Box.Backstage.Fetchers;
 using Box.Backstage.Utils;
-using Box.OutLook_AddIn.Forms.Dialogs;
-using Box.Backstage.Custom;
 
 namespace Box.OutLook_AddIn.Forms
 {

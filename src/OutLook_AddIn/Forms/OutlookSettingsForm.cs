@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Box.Backstage.Models;
 using Box.Backstage.Services;
-using Box.Backstage.Models.FilePicker;
 using Box.Backstage.Utils;
 using Box.Backstage.Managers;
 using Box.FileSharing;

@@ -39,7 +39,7 @@ namespace Box.OutLook_AddIn.Util
                         {
                             if (attachment != null)
                             {
-                                Marshal.ReleaseComObject(attachment);
+                                OutlookUtils.ReleaseComObject(attachment);
                                 attachment = null;
                             }
                         }
@@ -50,7 +50,7 @@ namespace Box.OutLook_AddIn.Util
             {
                 if (attachments != null)
                 {
-                    Marshal.ReleaseComObject(attachments);
+                    OutlookUtils.ReleaseComObject(attachments);
                     attachments = null;
                 }
             }
@@ -61,7 +61,7 @@ namespace Box.OutLook_AddIn.Util
         /// format. Plain and unspecified bodies never count as inline, and an unknown format
         /// throws.
         /// </summary>
-        internal static bool IsInline(Attachment attachment)
+        internal static bool IsInline(this Attachment attachment)
         {
             bool result;
             MailItem parentMailItem = null;
@@ -118,7 +118,7 @@ namespace Box.OutLook_AddIn.Util
             {
                 if (parentMailItem != null)
                 {
-                    Marshal.ReleaseComObject(parentMailItem);
+                    OutlookUtils.ReleaseComObject(parentMailItem);
                     parentMailItem = null;
                 }
             }
@@ -152,7 +152,7 @@ namespace Box.OutLook_AddIn.Util
                         }
                         else
                         {
-                            Marshal.ReleaseComObject(attachment);
+                            OutlookUtils.ReleaseComObject(attachment);
                             attachment = null;
                         }
                     }
@@ -167,12 +167,12 @@ namespace Box.OutLook_AddIn.Util
                     foreach (var attachment in attachmentsToRemove)
                     {
                         attachment.Delete();
-                        Marshal.ReleaseComObject(attachment);
+                        OutlookUtils.ReleaseComObject(attachment);
                     }
                 }
                 if (attachments != null)
                 {
-                    Marshal.ReleaseComObject(attachments);
+                    OutlookUtils.ReleaseComObject(attachments);
                     attachments = null;
                 }
             }
@@ -202,7 +202,7 @@ namespace Box.OutLook_AddIn.Util
             {
                 if (accessor != null)
                 {
-                    Marshal.ReleaseComObject(accessor);
+                    OutlookUtils.ReleaseComObject(accessor);
                     accessor = null;
                 }
             }
@@ -213,7 +213,7 @@ namespace Box.OutLook_AddIn.Util
         /// <summary>
         /// Counts attachments that are not inline; a null message gives 0.
         /// </summary>
-        public static int ValidAttachmentsCount(MailItem message)
+        public static int ValidAttachmentsCount(this MailItem message)
         {
             if (message != null)
             {
@@ -251,7 +251,7 @@ namespace Box.OutLook_AddIn.Util
                 {
                     if (mailItem != null)
                     {
-                        Marshal.ReleaseComObject(mailItem);
+                        OutlookUtils.ReleaseComObject(mailItem);
                         mailItem = null;
                     }
                 }
@@ -259,6 +259,18 @@ namespace Box.OutLook_AddIn.Util
             else
             {
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// Releases a COM object at once; an object that is not a COM object (such as a stand-in's)
+        /// is left to the garbage collector.
+        /// </summary>
+        internal static void ReleaseComObject(object comObject)
+        {
+            if (comObject != null && Marshal.IsComObject(comObject))
+            {
+                Marshal.ReleaseComObject(comObject);
             }
         }
 

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Box.Backstage.Services;
+using Box.Backstage.Utils;
+using Box.FileSharing;
+using Box.GlobalLibrary;
+
+namespace Box.Backstage.Forms
+{
+    /// <summary>
+    /// The sign-in window: it opens the service's authorization page with the client id and a fresh
+    /// state. When the page sends the browser to the redirect address with that state, the code is
+    /// exchanged for a session; an error or another state closes the window without signing in.
+    /// </summary>
+    public class V2AuthenticationForm : Form
+    {
+        private readonly string _state = Guid.NewGuid().ToString("N");
+        private WebBrowser webBrowser;
+
+        public V2AuthenticationForm()
+        {
+            InitializeComponent();
+            Text = CommonFunctions.GetString("LoginWindowTitle");
+            Icon = CommonFunctions.GetObject("share_from_box1") as Icon;
+            webBrowser.Navigating += webBrowser_Navigating;
+            Shown += (sender, e) => webBrowser.Navigate(string.Format(Constants.AuthorizationUrlString, Uri.EscapeDataString(Constants.ClientId), _state));
+        }
+
+        private void webBrowser_Navigating(object sender, WebBrowserNavigatingEventArgs e)
+        {
+            if (e.Url == null || !e.Url.AbsoluteUri.StartsWith(Constants.RedirectUrlString, StringComparison.OrdinalIgnoreCase))
+            {
+                return;
+            }
+            e.Cancel = true;
+
+            Dictionary<string, string> query = ParseQuery(e.Url.Query);
+            string code, state;
+            if (!query.ContainsKey("error") && query.TryGetValue("state", out state) && state == _state &&
+                query.TryGetValue("code", out code) && !string.IsNullOrEmpty(code))
+            {
+                try
+                {
+                    AuthenticationService.Authenticate(code);
+                    DialogResult = DialogResult.OK;
+                }
+                catch (BoxException exception)
+                {
+                    Logging.LogException(exception, Logging.GetModuleAndMethodName());
+                    new BoxMessageBox(MessageBoxButtons.OK).ShowDialogWithInvoke("ErrorGenericLogin");
+                    DialogResult = DialogResult.Abort;
+                }
+            }
+            else
+            {
+                Logging.LogError("Sign-in ended without a code for this window's state.");
+                DialogResult = DialogResult.Abort;
+            }
+            BeginInvoke(new MethodInvoker(Close));
+        }
+
+        private static Dictionary<string, string> ParseQuery(string query)
+        {
+            var result = new Dictionary<string, string>();
+            foreach (var pair in query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var parts = pair.Split(new[] { '=' }, 2);
+                result[Uri.UnescapeDataString(parts[0])] = parts.Length > 1 ? Uri.UnescapeDataString(parts[1]) : string.Empty;
+            }
+            return result;
+        }
+
+        private static IAuthenticationService AuthenticationService
+        {
+            get { return ServiceLocator.Instance.GetService<IAuthenticationService>(); }
+        }
+
+        private void InitializeComponent()
+        {
+            webBrowser = new WebBrowser();
+            SuspendLayout();
+            webBrowser.Dock = DockStyle.Fill;
+            webBrowser.Name = "webBrowser";
+            webBrowser.ScriptErrorsSuppressed = true;
+            AutoScaleDimensions = new SizeF(6F, 13F);
+            AutoScaleMode = AutoScaleMode.Font;
+            ClientSize = new Size(500, 600);
+            Controls.Add(webBrowser);
+            Name = "V2AuthenticationForm";
+            StartPosition = FormStartPosition.CenterScreen;
+            ResumeLayout(false);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Box.Backstage.Models
+{
+    /// <summary>
+    /// Per-user folder preferences, stored with the user's settings.
+    /// </summary>
+    public class FolderSettings
+    {
+    }
+}
