@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace Microsoft.Office.Core
 {
@@ -182,8 +183,14 @@ namespace Microsoft.Office.Interop.Outlook
     public class Application
     {
         private readonly List<Inspector> openInspectors = new List<Inspector>();
+        private readonly SynchronizationContext mainThreadContext = SynchronizationContext.Current;
+        private readonly int mainThreadId = Thread.CurrentThread.ManagedThreadId;
         private Inspector activeInspector;
 
+        /// <summary>
+        /// Created on the UI thread; as in Outlook, a call from another thread is carried out on that
+        /// thread once its message loop runs.
+        /// </summary>
         public Application(string version)
         {
             Version = version;
@@ -225,6 +232,32 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 activeInspector = inspector;
             }
+        }
+
+        internal T OnMainThread<T>(Func<T> call)
+        {
+            if (mainThreadContext == null || Thread.CurrentThread.ManagedThreadId == mainThreadId)
+            {
+                return call();
+            }
+            T result = default(T);
+            Exception error = null;
+            mainThreadContext.Send(state =>
+            {
+                try
+                {
+                    result = call();
+                }
+                catch (Exception exception)
+                {
+                    error = exception;
+                }
+            }, null);
+            if (error != null)
+            {
+                throw error;
+            }
+            return result;
         }
 
         internal void Display(MailItem item)
@@ -337,7 +370,7 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class MailItem
     {
-        private readonly Application application;
+        internal readonly Application application;
 
         public MailItem(Application application)
         {
@@ -401,12 +434,12 @@ namespace Microsoft.Office.Interop.Outlook
             this.parent = parent;
         }
 
-        public int Count { get { return items.Count; } }
+        public int Count { get { return parent.application.OnMainThread(() => items.Count); } }
 
         /// <summary>Outlook collections are 1-based.</summary>
         public Attachment this[int index]
         {
-            get { return items[index - 1]; }
+            get { return parent.application.OnMainThread(() => items[index - 1]); }
         }
 
         /// <summary>Attaches a file; BeforeAttachmentAdd may cancel it, and then null is returned.</summary>
@@ -445,18 +478,24 @@ namespace Microsoft.Office.Interop.Outlook
         {
             this.parent = parent;
             this.source = source;
-            FileName = Path.GetFileName(source);
+            fileName = Path.GetFileName(source);
         }
 
-        public string FileName { get; private set; }
+        private readonly string fileName;
+
+        public string FileName { get { return parent.application.OnMainThread(() => fileName); } }
         public string DisplayName { get { return FileName; } }
-        public dynamic Parent { get { return parent; } }
+        public dynamic Parent { get { return parent.application.OnMainThread(() => parent); } }
         public int Index { get { return parent.Attachments.IndexOf(this); } }
         public PropertyAccessor PropertyAccessor { get { return new PropertyAccessor(this); } }
 
         public void SaveAsFile(string Path)
         {
-            File.Copy(source, Path, true);
+            parent.application.OnMainThread(() =>
+            {
+                File.Copy(source, Path, true);
+                return true;
+            });
         }
 
         public string GetTemporaryFilePath()
@@ -475,7 +514,7 @@ namespace Microsoft.Office.Interop.Outlook
             get
             {
                 string body = parent.HTMLBody ?? string.Empty;
-                return Regex.IsMatch(body, "cid:" + Regex.Escape(FileName) + "(?![^\"'>\\s])", RegexOptions.IgnoreCase) ? FileName : string.Empty;
+                return Regex.IsMatch(body, "cid:" + Regex.Escape(fileName) + "(?![^\"'>\\s])", RegexOptions.IgnoreCase) ? fileName : string.Empty;
             }
         }
     }
