@@ -198,7 +198,7 @@ namespace Tests
 
         public static object Call(object owner, string method, params object[] args)
         {
-            return owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
+            return owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
         }
         #endregion
     }

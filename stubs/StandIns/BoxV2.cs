@@ -192,13 +192,24 @@ namespace Box.FileSharing.Providers.V2
                 Name = profile.TryGetValue("name", out value) ? value : folderName,
                 Login = profile.TryGetValue("login", out value) ? value : folderName + "@localhost",
                 SpaceAmount = profile.TryGetValue("quota", out value) ? double.Parse(value) : 10d * (1L << 30),
-                AvatarUrl = profile.TryGetValue("avatar", out value) ? value : null
+                AvatarUrl = profile.TryGetValue("avatar", out value) ? value : new Uri(DefaultAvatar()).AbsoluteUri
             };
             if (withUsage)
             {
                 user.SpaceUsed = ItemFiles(AccountFolder).Sum(file => new FileInfo(file).Length);
             }
             return user;
+        }
+
+        /// <summary>A grey picture, the avatar of an account whose profile names none.</summary>
+        private string DefaultAvatar()
+        {
+            string path = StateFile("avatar.png");
+            if (!File.Exists(path))
+            {
+                File.WriteAllBytes(path, new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 1, 0, 0, 0, 1, 8, 6, 0, 0, 0, 31, 21, 196, 137, 0, 0, 0, 13, 73, 68, 65, 84, 120, 156, 99, 104, 104, 104, 248, 15, 0, 5, 132, 2, 128, 140, 205, 102, 38, 0, 0, 0, 0, 73, 69, 78, 68, 174, 66, 96, 130 });
+            }
+            return path;
         }
 
         private Dictionary<string, string> Profile()
