@@ -102,7 +102,7 @@ namespace Tests
             var steps = OnForms(UploadHere());
             composeManager.UploadFileAndAttach(session.WriteFile("same/notes.txt", "notes"));
             steps.Verify();
-            Until(() => message.HTMLBody.Contains("notes.txt"));
+            Until(() => message.HTMLBody.Contains("notes.txt") && !Get<ComposeUploadDialog>(composeManager, "_uploadDialog").Visible);
 
             message.HTMLBody = string.Empty;
             composeManager.UploadFileAndAttach(session.WriteFile("other/notes.txt", "new notes"));

@@ -165,5 +165,20 @@ namespace Tests
                 Get<Button>(form, "cancelButton").PerformClick();
             });
         }
+
+        [Fact]
+        public void ASessionTheServiceNoLongerAcceptsShowsTheSignInErrorAndSignsOut()
+        {
+            string message = null;
+            InFolderPicker((form, picker, list) =>
+            {
+                File.Delete(Path.Combine(session.Account, ".service", "tokens"));
+                Get<Button>(picker, "RefreshButton").PerformClick();
+                Until(() => message != null);
+                Get<Button>(form, "cancelButton").PerformClick();
+            }, Answer(DialogResult.OK, text => message = text));
+            Assert.Equal("Please sign in again to see your files.", message);
+            Assert.False(session.Ribbon.UserIsLoggedIn(null));
+        }
     }
 }

@@ -75,6 +75,22 @@ namespace StandInOutlook
         }
     }
 
+    public static class ControlExtensions
+    {
+        /// <summary>Runs the action on the control's thread, without waiting when called from another.</summary>
+        public static void RunOnUi(this Control control, Action action)
+        {
+            if (control.InvokeRequired)
+            {
+                control.BeginInvoke(action);
+            }
+            else
+            {
+                action();
+            }
+        }
+    }
+
     /// <summary>Reads the add-in's ribbon XML and calls its callbacks by name.</summary>
     public class RibbonHost : IRibbonUI
     {
@@ -258,20 +274,8 @@ namespace StandInOutlook
                     (sender, e) => host.Action(buttonElement, control));
             }
             ContextMenuStrip = menu;
-            message.Changed += (sender, e) => RunOnUi(Fill);
+            message.Changed += (sender, e) => this.RunOnUi(Fill);
             Fill();
-        }
-
-        private void RunOnUi(Action action)
-        {
-            if (InvokeRequired)
-            {
-                BeginInvoke(action);
-            }
-            else
-            {
-                action();
-            }
         }
 
         private void Fill()
@@ -326,7 +330,7 @@ namespace StandInOutlook
             {
                 var menu = new MenuStrip { Dock = DockStyle.Top, Name = "commandBars" };
                 Controls.Add(menu);
-                application.Explorer.CommandBars.Changed += (sender, e) => RunOnUi(() => FillCommandBars(menu));
+                application.Explorer.CommandBars.Changed += (sender, e) => this.RunOnUi(() => FillCommandBars(menu));
                 FillCommandBars(menu);
             }
             else
@@ -347,18 +351,6 @@ namespace StandInOutlook
             if (selected.Count > 0)
             {
                 attachmentPanel.Controls.Add(new AttachmentList(selected[0], application.Explorer.AttachmentSelection, ribbon, document) { Dock = DockStyle.Fill });
-            }
-        }
-
-        private void RunOnUi(Action action)
-        {
-            if (InvokeRequired)
-            {
-                BeginInvoke(action);
-            }
-            else
-            {
-                action();
             }
         }
 
@@ -411,7 +403,7 @@ namespace StandInOutlook
 
             bodyBox = new TextBox { Multiline = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Both, ReadOnly = !compose, Name = "body" };
             ShowBody();
-            message.Changed += (sender, e) => { if (!updatingBody) RunOnUi(ShowBody); };
+            message.Changed += (sender, e) => { if (!updatingBody) this.RunOnUi(ShowBody); };
             bodyBox.TextChanged += (sender, e) =>
             {
                 if (compose && bodyBox.Focused)
@@ -450,18 +442,6 @@ namespace StandInOutlook
         private void ShowBody()
         {
             bodyBox.Text = message.BodyFormat == OlBodyFormat.olFormatHTML ? message.HTMLBody : message.Body;
-        }
-
-        private void RunOnUi(Action action)
-        {
-            if (InvokeRequired)
-            {
-                BeginInvoke(action);
-            }
-            else
-            {
-                action();
-            }
         }
     }
 }

@@ -336,14 +336,14 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    /// <summary>Items selected in the explorer's message list.</summary>
-    public class Selection : IEnumerable
+    /// <summary>What the user selected in a list, as the host sets it.</summary>
+    public abstract class ItemSelection<T> : IEnumerable
     {
-        private readonly List<object> items = new List<object>();
+        private readonly List<T> items = new List<T>();
 
         public int Count { get { return items.Count; } }
 
-        public void Set(IEnumerable<object> selected)
+        public void Set(IEnumerable<T> selected)
         {
             items.Clear();
             items.AddRange(selected);
@@ -352,20 +352,14 @@ namespace Microsoft.Office.Interop.Outlook
         public IEnumerator GetEnumerator() { return items.ToList().GetEnumerator(); }
     }
 
-    /// <summary>Attachments selected in an attachment list.</summary>
-    public class AttachmentSelection : IEnumerable
+    /// <summary>Items selected in the explorer's message list.</summary>
+    public class Selection : ItemSelection<object>
     {
-        private readonly List<Attachment> items = new List<Attachment>();
+    }
 
-        public int Count { get { return items.Count; } }
-
-        public void Set(IEnumerable<Attachment> selected)
-        {
-            items.Clear();
-            items.AddRange(selected);
-        }
-
-        public IEnumerator GetEnumerator() { return items.ToList().GetEnumerator(); }
+    /// <summary>Attachments selected in an attachment list.</summary>
+    public class AttachmentSelection : ItemSelection<Attachment>
+    {
     }
 
     public class MailItem
