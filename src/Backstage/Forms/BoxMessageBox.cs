@@ -54,6 +54,7 @@ namespace Box.Backstage.Forms
                     Text = CommonFunctions.GetString(title);
                 }
                 messageLabel.Text = string.Format(CommonFunctions.GetString(message), formatArgs ?? new object[0]);
+                ActiveControl = (Control)AcceptButton;
                 result = ShowDialog();
             }, titleKey, key, args);
             return result;

@@ -93,12 +93,11 @@ namespace Box.Backstage.Forms
             cancelButton = new Button();
             searchTimer = new Timer();
             SuspendLayout();
-            searchTextBox.Location = new Point(0, 0);
+            searchTextBox.Dock = DockStyle.Fill;
             searchTextBox.Name = "searchTextBox";
-            searchTextBox.Size = new Size(144, 20);
+            cancelButton.Dock = DockStyle.Right;
             cancelButton.FlatStyle = FlatStyle.Flat;
             cancelButton.FlatAppearance.BorderSize = 0;
-            cancelButton.Location = new Point(144, 0);
             cancelButton.Name = "cancelButton";
             cancelButton.Size = new Size(22, 22);
             Controls.Add(searchTextBox);
