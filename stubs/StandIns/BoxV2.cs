@@ -186,11 +186,12 @@ namespace Box.FileSharing.Providers.V2
             var profile = Profile();
             string folderName = new DirectoryInfo(AccountFolder).Name;
             string value;
+            string login = profile.TryGetValue("login", out value) ? value : folderName + "@localhost";
             var user = new BoxUser
             {
-                Id = "1",
+                Id = profile.TryGetValue("id", out value) ? value : Sha1Hex(System.Text.Encoding.UTF8.GetBytes(login)).Substring(0, 10),
                 Name = profile.TryGetValue("name", out value) ? value : folderName,
-                Login = profile.TryGetValue("login", out value) ? value : folderName + "@localhost",
+                Login = login,
                 SpaceAmount = profile.TryGetValue("quota", out value) ? double.Parse(value) : 10d * (1L << 30),
                 AvatarUrl = profile.TryGetValue("avatar", out value) ? value : new Uri(DefaultAvatar()).AbsoluteUri
             };
@@ -522,10 +523,14 @@ namespace Box.FileSharing.Providers.V2
 
         private static string Sha1(string path)
         {
-            using (var stream = File.OpenRead(path))
+            return Sha1Hex(File.ReadAllBytes(path));
+        }
+
+        private static string Sha1Hex(byte[] data)
+        {
             using (var sha1 = SHA1.Create())
             {
-                return BitConverter.ToString(sha1.ComputeHash(stream)).Replace("-", string.Empty).ToLowerInvariant();
+                return BitConverter.ToString(sha1.ComputeHash(data)).Replace("-", string.Empty).ToLowerInvariant();
             }
         }
 
