@@ -40,7 +40,6 @@ namespace StandInOutlook
             var explorer = new ExplorerForm(application, ribbon, ReadInbox(application, inbox));
             application.InspectorOpened += inspector => new InspectorForm(application, inspector, ribbon).Show();
             System.Windows.Forms.Application.Run(explorer);
-            addIn.OnShutdown();
         }
 
         /// <summary>Each subfolder of the Inbox folder is a received message.</summary>

@@ -56,11 +56,6 @@ namespace Microsoft.Office.Core
             return bar;
         }
 
-        public CommandBar this[string name]
-        {
-            get { return bars.FirstOrDefault(bar => bar.Name == name); }
-        }
-
         internal void OnChanged()
         {
             Changed?.Invoke(this, EventArgs.Empty);
@@ -91,8 +86,6 @@ namespace Microsoft.Office.Core
         {
             this.owner = owner;
         }
-
-        public int Count { get { return controls.Count; } }
 
         public CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary)
         {
@@ -281,10 +274,10 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class LanguageSettings
     {
-        /// <summary>The stand-in's user interface language is US English.</summary>
+        /// <summary>Outlook's user interface language: the system's.</summary>
         public int this[MsoAppLanguageID id]
         {
-            get { return 1033; }
+            get { return CultureInfo.CurrentUICulture.LCID; }
         }
     }
 
@@ -478,7 +471,6 @@ namespace Microsoft.Office.Interop.Outlook
         private readonly string fileName;
 
         public string FileName { get { return parent.application.OnMainThread(() => fileName); } }
-        public string DisplayName { get { return FileName; } }
         public dynamic Parent { get { return parent.application.OnMainThread(() => parent); } }
         public int Index { get { return parent.Attachments.IndexOf(this); } }
         public PropertyAccessor PropertyAccessor { get { return new PropertyAccessor(this); } }
@@ -556,7 +548,6 @@ namespace Microsoft.Office.Tools.Outlook
         public Application Application { get; private set; }
 
         public event EventHandler Startup;
-        public event EventHandler Shutdown;
 
         protected virtual IRibbonExtensibility CreateRibbonExtensibilityObject()
         {
@@ -573,11 +564,6 @@ namespace Microsoft.Office.Tools.Outlook
         public void OnStartup()
         {
             Startup?.Invoke(this, EventArgs.Empty);
-        }
-
-        public void OnShutdown()
-        {
-            Shutdown?.Invoke(this, EventArgs.Empty);
         }
     }
 }
