@@ -102,6 +102,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ARenameInSearchResultsShowsInTheFolderAfterTheSearchIsCancelled()
+        {
+            InFolderPicker((form, picker, list) =>
+            {
+                var searchBox = Get<SearchBoxControl>(picker, "SearchBox");
+                Get<TextBox>(searchBox, "searchTextBox").Text = "notes";
+                Until(() => Names(list).SequenceEqual(new[] { "notes.txt" }));
+                Manager.RenameItem((BoxResource)list.Items[0].Tag, "minutes.txt");
+                Until(() => list.Items.Count == 0);
+
+                Get<Button>(searchBox, "cancelButton").PerformClick();
+                Until(() => list.Items.Count == 3);
+                Assert.Equal(new[] { "Projects", "b.txt", "minutes.txt" }, Names(list));
+                Get<Button>(form, "cancelButton").PerformClick();
+            });
+        }
+
+        [Fact]
         public void CreatesAFolderAndRefusesANameThatExists()
         {
             string message = null;

@@ -48,10 +48,14 @@ namespace Box.OutLook_AddIn
         /// <summary>
         /// Writes a line per resource (its name, its shared link and who can open it) at the end of
         /// the message, in the message's own body format, followed by the footer unless the footer is
-        /// turned off for the machine or withoutFooter is set.
+        /// turned off for the machine or withoutFooter is set. With no resources, nothing is written.
         /// </summary>
         public static void InsertLinks(List<BoxResource> resources, MailItem message, bool withoutFooter)
         {
+            if (resources.Count == 0)
+            {
+                return;
+            }
             bool addFooter = !withoutFooter && !CommonFunctions.DoNotAddFooter();
             if (message.BodyFormat == OlBodyFormat.olFormatHTML)
             {

@@ -39,6 +39,7 @@ namespace StandInOutlook
 
             var explorer = new ExplorerForm(application, ribbon, ReadInbox(application, inbox));
             application.InspectorOpened += inspector => new InspectorForm(application, inspector, ribbon).Show();
+            System.Windows.Forms.Application.ThreadException += (sender, e) => MessageBox.Show(e.Exception.ToString(), "Add-in error");
             System.Windows.Forms.Application.Run(explorer);
         }
 

@@ -298,7 +298,7 @@ namespace Box.FileSharing.Providers.V2
                 {
                     return Ok(ToResource(path));
                 }
-                string target = NewItemPath(Path.GetDirectoryName(path), newName);
+                string target = NewItemPath(Path.GetDirectoryName(path), newName, Path.GetFileName(path));
                 if (Directory.Exists(path))
                 {
                     Directory.Move(path, target);
@@ -579,8 +579,8 @@ namespace Box.FileSharing.Providers.V2
             return id;
         }
 
-        /// <summary>Where a new item of that name goes: 403 in a read-only folder, 409 when the name is taken.</summary>
-        private string NewItemPath(string folder, string name)
+        /// <summary>Where a new item of that name goes: 403 in a read-only folder, 409 when another item has the name.</summary>
+        private string NewItemPath(string folder, string name, string oldName = null)
         {
             if (string.IsNullOrWhiteSpace(name) || name.IndexOfAny(new[] { '/', '\\' }) >= 0 || name == ServiceFolderName || name == "." || name == "..")
             {
@@ -588,7 +588,7 @@ namespace Box.FileSharing.Providers.V2
             }
             CheckWritable(folder);
             string target = Path.Combine(folder, name);
-            if (Directory.GetFileSystemEntries(folder).Any(entry => string.Equals(Path.GetFileName(entry), name, StringComparison.OrdinalIgnoreCase)))
+            if (Directory.GetFileSystemEntries(folder).Any(entry => Path.GetFileName(entry) != oldName && string.Equals(Path.GetFileName(entry), name, StringComparison.OrdinalIgnoreCase)))
             {
                 throw new BoxException { StatusCode = HttpStatusCode.Conflict };
             }

@@ -14,6 +14,11 @@ namespace Box.Backstage.Forms
     {
         private const int IndentWidth = 10;
 
+        public FolderPathComboBoxControl()
+        {
+            ItemHeight = 18;
+        }
+
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
             e.DrawBackground();

@@ -142,7 +142,7 @@ namespace Box.Backstage.Managers
         }
 
         /// <summary>
-        /// Goes back to the view before this one; the first view stays.
+        /// Goes back to the view before this one, fetched again; the first view stays.
         /// </summary>
         public void BackTrack()
         {
@@ -153,7 +153,7 @@ namespace Box.Backstage.Managers
                     _backStack.RemoveAt(_backStack.Count - 1);
                 }
             }
-            FireFolderFetchCompleted(EventArgs.Empty);
+            Refresh();
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace Box.Backstage.Managers
         }
 
         /// <summary>
-        /// Leaves the search results for the folder that was in view before them.
+        /// Leaves the search results for the folder that was in view before them, fetched again.
         /// </summary>
         public void RemoveSearch()
         {
@@ -208,7 +208,7 @@ namespace Box.Backstage.Managers
                     _backStack.RemoveAt(_backStack.Count - 1);
                 }
             }
-            FireFolderFetchCompleted(EventArgs.Empty);
+            Refresh();
         }
         #endregion
 
