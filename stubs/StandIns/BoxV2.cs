@@ -4,12 +4,14 @@
 // links, issued tokens, the profile) lives in its ".service" subfolder, which is not an item.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Web;
 
 namespace Box.FileSharing.Providers.V2
 {
@@ -42,10 +44,9 @@ namespace Box.FileSharing.Providers.V2
             {
                 return null;
             }
-            var query = ParseQuery(uri.Query);
-            string clientId, redirectUri;
-            if (!query.ContainsKey("response_type") || query["response_type"] != "code" ||
-                !query.TryGetValue("client_id", out clientId))
+            NameValueCollection query = HttpUtility.ParseQueryString(uri.Query);
+            string clientId = query["client_id"], redirectUri;
+            if (query["response_type"] != "code" || clientId == null)
             {
                 return null;
             }
@@ -57,10 +58,8 @@ namespace Box.FileSharing.Providers.V2
                 }
                 string code = NewToken();
                 IssuedCodes[code] = clientId;
-                string state;
-                query.TryGetValue("state", out state);
                 return redirectUri + (redirectUri.Contains("?") ? "&" : "?") + "code=" + code +
-                       "&state=" + Uri.EscapeDataString(state ?? string.Empty);
+                       "&state=" + Uri.EscapeDataString(query["state"] ?? string.Empty);
             }
         }
 
@@ -77,17 +76,6 @@ namespace Box.FileSharing.Providers.V2
                 }
                 return false;
             }
-        }
-
-        public static Dictionary<string, string> ParseQuery(string query)
-        {
-            var result = new Dictionary<string, string>();
-            foreach (var pair in query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                var parts = pair.Split(new[] { '=' }, 2);
-                result[Uri.UnescapeDataString(parts[0])] = parts.Length > 1 ? Uri.UnescapeDataString(parts[1].Replace('+', ' ')) : string.Empty;
-            }
-            return result;
         }
 
         internal static string NewToken()

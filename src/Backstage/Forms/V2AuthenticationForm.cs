@@ -1,6 +1,7 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Drawing;
+using System.Web;
 using System.Windows.Forms;
 using Box.Backstage.Services;
 using Box.Backstage.Utils;
@@ -36,10 +37,9 @@ namespace Box.Backstage.Forms
             }
             e.Cancel = true;
 
-            Dictionary<string, string> query = ParseQuery(e.Url.Query);
-            string code, state;
-            if (!query.ContainsKey("error") && query.TryGetValue("state", out state) && state == _state &&
-                query.TryGetValue("code", out code) && !string.IsNullOrEmpty(code))
+            NameValueCollection query = HttpUtility.ParseQueryString(e.Url.Query);
+            string code = query["code"];
+            if (query["error"] == null && query["state"] == _state && !string.IsNullOrEmpty(code))
             {
                 try
                 {
@@ -59,17 +59,6 @@ namespace Box.Backstage.Forms
                 DialogResult = DialogResult.Abort;
             }
             BeginInvoke(new MethodInvoker(Close));
-        }
-
-        private static Dictionary<string, string> ParseQuery(string query)
-        {
-            var result = new Dictionary<string, string>();
-            foreach (var pair in query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                var parts = pair.Split(new[] { '=' }, 2);
-                result[Uri.UnescapeDataString(parts[0])] = parts.Length > 1 ? Uri.UnescapeDataString(parts[1]) : string.Empty;
-            }
-            return result;
         }
 
         private static IAuthenticationService AuthenticationService
