@@ -49,7 +49,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnUnknownCodeOrAnotherStateDoesNotSignIn()
+        public void AnUnknownCodeOrAnotherStateOrASessionThatCannotBeStoredDoesNotSignIn()
         {
             var session = new OutlookSession();
             Assert.Equal(HttpStatusCode.Unauthorized,
@@ -67,6 +67,11 @@ namespace Tests
             }
             Assert.False(session.Ribbon.UserIsLoggedIn(null));
             Assert.False(File.Exists(SessionFile(session)));
+
+            Directory.CreateDirectory(SessionFile(session));
+            string code = redirect.Substring(redirect.IndexOf("code=") + 5).Split('&')[0];
+            Assert.ThrowsAny<Exception>(() => Service<IAuthenticationService>().Authenticate(code));
+            Assert.False(session.Ribbon.UserIsLoggedIn(null));
         }
 
         [Fact]
@@ -121,6 +126,26 @@ namespace Tests
             Assert.True(saved.SendFilesUsingBox);
             Assert.True(saved.SendOnlyFilesAbove);
             Assert.Equal("10", saved.MinFileSize);
+        }
+
+        [Fact]
+        public void AnAvatarThatCannotBeLoadedStopsNoAccountRefresh()
+        {
+            var session = new OutlookSession();
+            session.SignIn();
+            session.WriteFile("account/.service/profile", "name=New Name\navatar=http://127.0.0.1:9/avatar.png");
+            using (var form = new BoxSettingsForm())
+            {
+                form.Show();
+                var steps = OnForms(On<OutlookSettingsForm>(settings =>
+                {
+                    Until(() => Get<Label>(settings, "nameLabel").Text == "New Name");
+                    Get<Button>(settings, "cancelButton").PerformClick();
+                }));
+                session.Ribbon.SettingsClick(null);
+                steps.Verify();
+                Assert.Equal("New Name", Get<Label>(Get<UserControlAccount>(form, "accountUserControl"), "nameLabel").Text);
+            }
         }
     }
 }

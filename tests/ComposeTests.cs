@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Box.Backstage.Controls;
+using Box.Backstage.Managers;
 using Box.Backstage.Models;
 using Box.Backstage.Services;
 using Box.FileSharing;
@@ -91,6 +92,28 @@ namespace Tests
             Until(() => message.HTMLBody.Contains("plan.docx"));
             Assert.Equal("the plan", File.ReadAllText(Path.Combine(session.Account, "plan.docx")));
             Assert.Contains(Item("plan.docx").SharedLink.Url, message.HTMLBody);
+            Assert.Null(Get<EventHandler>(Service<FilePickerViewManager>(), "FolderFetchCompleted"));
+        }
+
+        [Fact]
+        public void AFolderThatAllowsNoAccessLevelOffersNoUpload()
+        {
+            Directory.CreateDirectory(Path.Combine(session.Account, "Projects"));
+            session.WriteFile("account/.service/profile", "access=unset");
+            Service<FilePickerViewManager>().LastViewedFolderId = Item("Projects").Id;
+            Outlook.MailItem message = session.Compose();
+
+            var steps = OnForms(On<FolderPickerWithAccessForm>(form =>
+            {
+                Until(() => Service<FilePickerViewManager>().LastBackStackItem() != null);
+                Assert.Equal(Item("Projects").Id, Service<FilePickerViewManager>().LastBackStackItem().Parent.Id);
+                Assert.Empty(Get<ComboBox>(form, "accessComboBox").Items);
+                Assert.False(Get<Button>(form, "uploadButton").Enabled);
+                Get<Button>(form, "cancelButton").PerformClick();
+            }));
+            session.AddIn.GetComposeManager(message).UploadFileAndAttach(session.WriteFile("local/plan.docx", "the plan"));
+            steps.Verify();
+            Assert.False(File.Exists(Path.Combine(session.Account, "Projects", "plan.docx")));
         }
 
         [Fact]
@@ -110,8 +133,10 @@ namespace Tests
             Assert.Equal("notes", File.ReadAllText(Path.Combine(session.Account, "notes.txt")));
 
             Call(Get<LinkLabel>(ProgressControl(composeManager), "uploadNewVersionLink"), "OnClick", EventArgs.Empty);
-            Until(() => message.HTMLBody.Contains("notes.txt"));
+            composeManager.UploadFileAndAttach(session.WriteFile("more/extra.txt", "extra"));
+            Until(() => message.HTMLBody.Contains("notes.txt") && message.HTMLBody.Contains("extra.txt") && !Get<ComposeUploadDialog>(composeManager, "_uploadDialog").Visible);
             Assert.Equal("new notes", File.ReadAllText(Path.Combine(session.Account, "notes.txt")));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(message.HTMLBody, ">notes.txt<"));
         }
 
         [Fact]

@@ -28,6 +28,8 @@ namespace Tests
             session.WriteFile("inbox/2 Team photo/team.jpg", "team");
             session.WriteFile("inbox/3 Logo only/body.html", "<html><body><img src='cid:logo.png'></body></html>");
             session.WriteFile("inbox/3 Logo only/logo.png", "logo");
+            session.WriteFile("inbox/4 Notes/notes.txt", "first notes");
+            session.WriteFile("inbox/5 More notes/notes.txt", "second notes");
             inbox = Program.ReadInbox(session.Application, Path.Combine(session.Root, "inbox"));
             session.SignIn();
         }
@@ -77,6 +79,48 @@ namespace Tests
             session.Ribbon.SaveAttachmentsToBoxExplorerClick(null);
             steps.Verify();
             Assert.Equal(new[] { "budget.csv", "report.txt", "team.jpg" }, AccountFiles());
+        }
+
+        [Fact]
+        public void AttachmentsOfTheSameNameFromTwoMessagesKeepTheirOwnContent()
+        {
+            session.Application.Explorer.Selection.Set(inbox.Skip(3));
+            string notes = Path.Combine(session.Account, "notes.txt");
+            var steps = OnForms(
+                On<FolderPickerForm>(form =>
+                {
+                    Until(() => Service<Box.Backstage.Managers.FilePickerViewManager>().LastBackStackItem() != null);
+                    Get<Button>(form, "selectFolderButton").PerformClick();
+                }),
+                On<ReadUploadDialog>(dialog =>
+                {
+                    Func<LinkLabel> newVersionLink = () => Get<Panel>(dialog, "uploadPanel").Controls.OfType<ReadUploadProgressControl>()
+                        .Select(control => Get<LinkLabel>(control, "uploadNewVersionLink")).SingleOrDefault(link => link.Visible);
+                    Until(() => newVersionLink() != null);
+                    string uploaded = File.ReadAllText(notes);
+                    Call(newVersionLink(), "OnClick", EventArgs.Empty);
+                    Until(() => File.ReadAllText(notes) != uploaded);
+                    Assert.Equal(new[] { "first notes", "second notes" }, new[] { uploaded, File.ReadAllText(notes) }.OrderBy(text => text));
+                    dialog.Close();
+                }));
+            session.Ribbon.SaveAttachmentsToBoxExplorerClick(null);
+            steps.Verify();
+        }
+
+        [Fact]
+        public void AnUploadThatEndedBeforeTheDialogIsShownOffersRetry()
+        {
+            var request = new Box.OutLook_AddIn.Managers.BoxUploadRequest { FileName = "report.txt", Status = Box.OutLook_AddIn.Managers.UploadStatus.Canceled, Progress = new Box.Backstage.Managers.BoxProgress() };
+            using (var dialog = new ReadUploadDialog(new Box.Backstage.Managers.ReadEmailViewManager(), 1))
+            {
+                var control = new ReadUploadProgressControl(request, dialog);
+                Get<Panel>(dialog, "uploadPanel").Controls.Add(control);
+                dialog.Show();
+                Until(() => !Get<Button>(control, "cancelButton").Visible);
+                Assert.True(Get<Button>(control, "retryButton").Visible);
+                Assert.False(Get<LinkLabel>(control, "viewOnBoxLink").Visible);
+                dialog.Close();
+            }
         }
 
         [Fact]

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using Box.OutLook_AddIn.Ribbon;
 using Microsoft.Office.Core;
@@ -31,6 +33,25 @@ namespace Tests
                 Assert.Equal(button.Attribute("onAction").Value == "SignInClick", visible);
             }
             Assert.Equal("Sign In", session.Ribbon.SignInLabel(null));
+        }
+
+        [Fact]
+        public void AnEnglishRegionKeepsTheEnglishInterface()
+        {
+            Thread thread = Thread.CurrentThread;
+            CultureInfo culture = thread.CurrentCulture, uiCulture = thread.CurrentUICulture;
+            try
+            {
+                thread.CurrentCulture = new CultureInfo("en-BZ");
+                thread.CurrentUICulture = new CultureInfo("en-GB");
+                new OutlookSession();
+                Assert.Equal("en", thread.CurrentUICulture.TwoLetterISOLanguageName);
+            }
+            finally
+            {
+                thread.CurrentCulture = culture;
+                thread.CurrentUICulture = uiCulture;
+            }
         }
 
         [Fact]

@@ -180,6 +180,7 @@ namespace Box.OutLook_AddIn
         {
             // Set button image to the first icon
             ImageList imageList = null;
+            Bitmap bitmapImage = null;
             try
             {
                 // A new 16x16 list per call makes every button image exactly 16x16 before
@@ -210,7 +211,7 @@ namespace Box.OutLook_AddIn
                 // Generate the Mask which allows transparency.
 
                 // First open the icon image as a bitmap
-                Bitmap bitmapImage = (Bitmap)imageList.Images[0].Clone();
+                bitmapImage = (Bitmap)imageList.Images[0].Clone();
 
                 // Next loop through all the pixels of the image and swap out
                 // the back color for White and all other pixels for Black.
@@ -234,6 +235,18 @@ namespace Box.OutLook_AddIn
             catch (System.Exception e)
             {
                 Logging.LogException(e, Logging.GetModuleAndMethodName());
+            }
+            finally
+            {
+                // The pictures are copies, so the list and the mask bitmap can go on every path.
+                if (bitmapImage != null)
+                {
+                    bitmapImage.Dispose();
+                }
+                if (imageList != null)
+                {
+                    imageList.Dispose();
+                }
             }
         }
     }

@@ -43,7 +43,7 @@ namespace Box.OutLook_AddIn
             {
                { LCID.deAT, LCID.deDE },
                { LCID.deDE, LCID.deDE },
-               { LCID.enBZ, LCID.esES },
+               { LCID.enBZ, LCID.enUS },
                { LCID.esAR, LCID.esES },
                { LCID.esCL, LCID.esES },
                { LCID.esCO, LCID.esES },
@@ -84,6 +84,7 @@ namespace Box.OutLook_AddIn
             internal const int deAT = 0x00000c07;
             internal const int deDE = 0x00000407;
             internal const int enBZ = 0x00002809;
+            internal const int enUS = 0x00000409;
             internal const int esAR = 0x00002c0a;
             internal const int esCL = 0x0000340a;
             internal const int esCO = 0x0000240a;

@@ -56,6 +56,9 @@ namespace Box.Backstage.Controls
             toolTip.SetToolTip(RefreshButton, CommonFunctions.GetString("ToolTipRefresh"));
             toolTip.SetToolTip(NewFolderButton, CommonFunctions.GetString("ToolTipNewFolder"));
 
+            // Set before the list can be rebuilt below, so files are shown greyed out from the start.
+            this._hideFiles = hideFiles;
+
             // Attached before Checked is set, so a Checked value that differs from the designer's
             // unchecked default rebuilds the list straight away.
             this.typeCheckBox.CheckStateChanged += ((sender, e) => { PopulateFileFolderListView(); });
@@ -65,8 +68,6 @@ namespace Box.Backstage.Controls
             this.typeCheckBox.Checked = showTypeCheckBox;
 
             ItemListView.MultiSelect = multiSelectEnabled;
-
-            this._hideFiles = hideFiles;
         }
         public ListView.SelectedListViewItemCollection SelectedItems()
         {

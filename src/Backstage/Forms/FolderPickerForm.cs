@@ -38,9 +38,8 @@ namespace Box.Backstage.Forms
             InitializeComponent();
             InitializeResources();
             FormClosing += OpenFilePicker_FormClosing;
-            // This handler is attached to a manager obtained from the service locator and is not
-            // detached in the code shown, so it can still fire after the form is hidden or
-            // disposed.
+            // The manager is a shared service that outlives this form, so the handler is detached
+            // again when the form closes.
             PickerViewManager.FolderFetchCompleted += PickerViewManager_FolderFetchCompleted;
         }
 
@@ -89,6 +88,7 @@ namespace Box.Backstage.Forms
         {
             // Runs on every close, whether by OK, Cancel or the window frame.
             filePicker.CleanUp();
+            PickerViewManager.FolderFetchCompleted -= PickerViewManager_FolderFetchCompleted;
             Globals.ThisAddIn.Subscribe();
         }
 

@@ -46,7 +46,7 @@ namespace Box.Backstage.Forms
                     AuthenticationService.Authenticate(code);
                     DialogResult = DialogResult.OK;
                 }
-                catch (BoxException exception)
+                catch (Exception exception)
                 {
                     Logging.LogException(exception, Logging.GetModuleAndMethodName());
                     new BoxMessageBox(MessageBoxButtons.OK).ShowDialogWithInvoke("ErrorGenericLogin");

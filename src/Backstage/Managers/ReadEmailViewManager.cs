@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using Box.Backstage.Forms;
 using Box.Backstage.Services;
 using Box.Backstage.Utils;
 using Box.FileSharing;
@@ -17,6 +18,7 @@ using Box.OutLook_AddIn.Managers;
 using Box.OutLook_AddIn.Util;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using Attachment = Microsoft.Office.Interop.Outlook.Attachment;
 using Exception = System.Exception;
 
@@ -54,7 +56,7 @@ namespace Box.Backstage.Managers
             if (attachments != null)
             {
                 // Saving and uploading run on a pool thread so the modal dialog can be shown and
-                // stay responsive; any failure stops the remaining attachments and is only logged.
+                // stay responsive; any failure stops the remaining attachments and is shown.
                 ThreadPool.QueueUserWorkItem(state =>
                 {
                     try
@@ -75,9 +77,12 @@ namespace Box.Backstage.Managers
                                     Progress = new BoxProgress()
                                 };
                                 // The list is filled from a pool thread while the UI thread may
-                                // enumerate it in CancelAllUploads or ContainsPendingUploads;
-                                // there is no lock.
-                                _uploadRequests.Add(request);
+                                // enumerate it in CancelAllUploads or ContainsPendingUploads, so
+                                // every use of it takes its lock.
+                                lock (_uploadRequests)
+                                {
+                                    _uploadRequests.Add(request);
+                                }
 
                                 Upload(request);
                             }
@@ -87,6 +92,7 @@ namespace Box.Backstage.Managers
                     {
                         Logging.LogException(exc, "exception during upload",
                             Logging.GetModuleAndMethodName(1));
+                        new BoxMessageBox(MessageBoxButtons.OK).ShowDialogWithInvoke("ErrorSavingGeneral");
                         return;
                     }
                 });
@@ -103,7 +109,10 @@ namespace Box.Backstage.Managers
 
         public void UploadAttachmentsFromInspector()
         {
-            _uploadRequests.Clear();
+            lock (_uploadRequests)
+            {
+                _uploadRequests.Clear();
+            }
 
             Inspector inspector = Globals.ThisAddIn.Application.ActiveInspector();
             if (inspector != null)
@@ -134,36 +143,54 @@ namespace Box.Backstage.Managers
 
         public void UploadAttachmentsFromExplorer(int attachmentCount)
         {
-            _uploadRequests.Clear();
+            lock (_uploadRequests)
+            {
+                _uploadRequests.Clear();
+            }
 
             Explorer explorer = Globals.ThisAddIn.Application.ActiveExplorer();
             if (explorer != null)
             {
-                BoxFolder destination = FilePickerViewManager.ShowFolderPicker(attachmentCount);
-                if (destination != null)
+                Selection selection = null;
+                try
                 {
-                    _uploadForm = new ReadUploadDialog(this, attachmentCount);
-
-                    // Non-mail items in the selection become null and are ignored by the MailItem
-                    // overload.
-                    foreach (var item in explorer.Selection)
+                    BoxFolder destination = FilePickerViewManager.ShowFolderPicker(attachmentCount);
+                    if (destination != null)
                     {
-                        UploadAttachments(item as MailItem, destination);
+                        _uploadForm = new ReadUploadDialog(this, attachmentCount);
+
+                        // Non-mail items in the selection become null and are ignored by the MailItem
+                        // overload.
+                        selection = explorer.Selection;
+                        foreach (var item in selection)
+                        {
+                            UploadAttachments(item as MailItem, destination);
+                        }
+                        _uploadForm.ShowDialog();
                     }
-                    _uploadForm.ShowDialog();
+                }
+                finally
+                {
+                    // The messages themselves stay referenced: their attachments are read on a
+                    // pool thread.
+                    OutlookUtils.ReleaseComObject(selection);
+                    OutlookUtils.ReleaseComObject(explorer);
                 }
             }
         }
 
         public void CancelAllUploads()
         {
-            foreach (var request in _uploadRequests)
+            lock (_uploadRequests)
             {
-                // Only sources created here are cancelled; once an upload has finished, cancelling
-                // has no visible effect on its status.
-                if (request.CancellationToken.Token.CanBeCanceled)
+                foreach (var request in _uploadRequests)
                 {
-                    request.CancellationToken.Cancel();
+                    // Only sources created here are cancelled; once an upload has finished, cancelling
+                    // has no visible effect on its status.
+                    if (request.CancellationToken.Token.CanBeCanceled)
+                    {
+                        request.CancellationToken.Cancel();
+                    }
                 }
             }
         }
@@ -171,7 +198,10 @@ namespace Box.Backstage.Managers
         public bool ContainsPendingUploads()
         {
             // Starting counts as pending so requests not yet sent still block closing.
-            return _uploadRequests.Any(request => request.Status == UploadStatus.Starting || request.Status == UploadStatus.Uploading);
+            lock (_uploadRequests)
+            {
+                return _uploadRequests.Any(request => request.Status == UploadStatus.Starting || request.Status == UploadStatus.Uploading);
+            }
         }
 
         private void progressControl_RetryUpload(object sender, EventArgs e)
@@ -265,11 +295,12 @@ namespace Box.Backstage.Managers
         private void HandleException(Exception ex, ReadUploadProgressControl progressControl, BoxUploadRequest request)
         {
             // Task failures arrive wrapped in an AggregateException, so one level of
-            // InnerException is also checked for the service error.
+            // InnerException is also checked for the service error. A task that completed with no
+            // file has no exception at all.
             BoxException boxException = ex as BoxException;
             if (boxException == null)
             {
-                boxException = ex.InnerException as BoxException;
+                boxException = ex?.InnerException as BoxException;
             }
 
             if (boxException != null)
@@ -292,9 +323,9 @@ namespace Box.Backstage.Managers
             }
             else
             {
-                // For non-service errors only the inner exception is shown, which may be null for
-                // a direct exception.
-                progressControl.UploadFailed(ex.InnerException);
+                // For non-service errors the inner exception is shown, or the exception itself when
+                // it has none.
+                progressControl.UploadFailed(ex?.InnerException ?? ex);
             }
         }
 
@@ -314,12 +345,16 @@ namespace Box.Backstage.Managers
                                 entry =>
                                     entry.Name.Equals(request.FileName, StringComparison.InvariantCultureIgnoreCase) &&
                                     entry is BoxFile);
-                        // If no matching file is found, the control is left unchanged and the temp
-                        // file stays in place.
+                        // If no matching file is found, the conflict is shown as a failed upload.
                         if (file != null)
                         {
                             request.File = file as BoxFile;
                             progressControl.UpdateWithNewVersionLink();
+                        }
+                        else
+                        {
+                            CommonFunctions.DeleteFile(request.Path);
+                            progressControl.UploadFailed(new BoxException { StatusCode = HttpStatusCode.Conflict });
                         }
                     }
                     else
@@ -383,7 +418,9 @@ namespace Box.Backstage.Managers
         {
             string folder = DataStoreService.TempFolderPath();
             string fileName = Path.GetFileName(attachment.FileName);
-            string fullPath = Path.Combine(folder, fileName);
+            // A unique prefix keeps attachments of the same name, from several messages, apart; the
+            // upload takes its name from the request, not from this path.
+            string fullPath = Path.Combine(folder, Guid.NewGuid().ToString("N") + "-" + fileName);
 
             // The checks reject names that resolve outside the temp folder, such as "..\x", and
             // names that resolve to the folder itself.
@@ -402,7 +439,6 @@ namespace Box.Backstage.Managers
                 throw new IOException("Invalid attachment file name: " + attachment.FileName);
             }
 
-            // An existing file with the same name in the temp folder is overwritten by the save.
             attachment.SaveAsFile(fullPath);
             return fullPath;
         }

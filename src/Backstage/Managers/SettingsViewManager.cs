@@ -54,6 +54,7 @@ namespace Box.Backstage.Managers
                 }
             });
             dialog.ShowDialog();
+            dialog.Dispose();
         }
         #endregion
 

@@ -34,6 +34,7 @@ namespace Box.Backstage.Services
                 catch (Exception exception)
                 {
                     Logging.LogException(exception, Logging.GetModuleAndMethodName(1));
+                    throw;
                 }
             }
             else

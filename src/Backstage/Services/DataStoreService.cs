@@ -54,7 +54,8 @@ namespace Box.Backstage.Services
         public UserSettings Settings { get; private set; }
 
         /// <summary>
-        /// Stores the session of the user who just signed in and loads that user's settings.
+        /// Stores the session of the user who just signed in and loads that user's settings; the user
+        /// counts as signed in only once both files are written.
         /// </summary>
         public void LoadDataForUser(BoxUser user, BoxSession session)
         {
@@ -64,9 +65,9 @@ namespace Box.Backstage.Services
                 Settings = Read<UserSettings>(SettingsFilePath(user.Id)) ?? new UserSettings();
                 Settings.User = user;
                 Settings.Login = user.Login;
-                AuthSession = session;
                 Write(SessionFilePath, new StoredSession { Session = session, UserId = user.Id });
                 Write(SettingsFilePath(user.Id), Settings);
+                AuthSession = session;
             }
             Utils.CommonFunctions.FireEvent(this, AuthSessionChanged);
         }

@@ -392,9 +392,11 @@ namespace Box.Backstage.Utils
         public static bool DoNotAddFooter()
         {
             // The flag is true when the value exists at all, whatever data it holds. A missing key
-            // or value means false. The key is opened per call and not disposed.
-            var settings = Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office");
-            return settings != null && settings.GetValue("EmailFooterDisabled") != null ? true : false;
+            // or value means false. The key is opened per call and disposed.
+            using (var settings = Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office"))
+            {
+                return settings != null && settings.GetValue("EmailFooterDisabled") != null ? true : false;
+            }
         }
 
         /// <summary>
@@ -404,8 +406,10 @@ namespace Box.Backstage.Utils
         {
             // Same rule as DoNotAddFooter: any value present under the machine-wide key turns the
             // prompt suppression on.
-            var settings = Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office");
-            return settings != null && settings.GetValue("OutlookPromptDisabled") != null ? true : false;
+            using (var settings = Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office"))
+            {
+                return settings != null && settings.GetValue("OutlookPromptDisabled") != null ? true : false;
+            }
         }
 
         public static void InvalidateRibbon(IRibbonUI ribbon)

@@ -10,6 +10,10 @@ namespace Box.OutLook_AddIn.Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                _request.Progress.ProgressChangedHandler -= progress_changed;
+            }
             base.Dispose(disposing);
         }
 

@@ -76,8 +76,8 @@ namespace Box.OutLook_AddIn.Controls
             else if (_request.Status == UploadStatus.Canceled || _request.Status == UploadStatus.Exception)
             {
                 cancelButton.Visible = false;
-                retryButton.Visible = false;
-                viewOnBoxLink.Visible = true;
+                retryButton.Visible = true;
+                viewOnBoxLink.Visible = false;
             }
         }
 

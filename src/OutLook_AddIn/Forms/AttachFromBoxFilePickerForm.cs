@@ -124,6 +124,7 @@ namespace Box.OutLook_AddIn.Forms
         private void AttachFromBoxFilePickerForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             filePicker.CleanUp();
+            _pickerViewManager.FolderFetchCompleted -= viewManager_FolderFetchCompleted;
             Globals.ThisAddIn.Subscribe();
         }
 

@@ -58,6 +58,9 @@ namespace Box.OutLook_AddIn.Forms
 
         void FolderPickerWithAccessForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // The view manager is a shared service that outlives this form and its picker.
+            filePicker.CleanUp();
+            FilePickerViewManager.FolderFetchCompleted -= FilePickerViewManager_FolderFetchCompleted;
             Globals.ThisAddIn.Subscribe();
         }
 
@@ -222,8 +225,16 @@ namespace Box.OutLook_AddIn.Forms
                         }
                     }
                 }
-                // Throws ArgumentOutOfRangeException if no allowed level was added.
-                accessComboBox.SelectedIndex = 0;
+                // With no allowed level there is no access for the links, so nothing can be
+                // uploaded here.
+                if (accessComboBox.Items.Count > 0)
+                {
+                    accessComboBox.SelectedIndex = 0;
+                }
+                else
+                {
+                    uploadButton.Enabled = false;
+                }
             }
         }
 

@@ -91,6 +91,7 @@ namespace Box.OutLook_AddIn.Forms
         private void UploadAttachmentsPrompt_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Calls Subscribe on every close, including Yes, No and the window close box.
+            LoginViewManager.UserLoggedOut -= LoginViewManager_UserLoggedOut;
             Globals.ThisAddIn.Subscribe();
         }
 

@@ -132,7 +132,7 @@ namespace Box.OutLook_AddIn.Forms
                 }
                 loginLabel.Text = user.Login;
                 nameLabel.Text = user.Name;
-                userPictureBox.Load(user.AvatarUrl);
+                userPictureBox.LoadAsync(user.AvatarUrl);
             }
         }
 

@@ -367,7 +367,8 @@ namespace Box.OutLook_AddIn.Managers
 				var request = eventArgs.Request;
 				request.Progress = new BoxProgress();
 				request.CancellationToken = new CancellationTokenSource();
-				request.Status = UploadStatus.Starting;
+				// Uploading, not Starting, so that ProcessUploads does not start it a second time.
+				request.Status = UploadStatus.Uploading;
 
 				if (eventArgs.AsNewVersion)
 				{
@@ -458,7 +459,7 @@ namespace Box.OutLook_AddIn.Managers
 			var exception = ex as BoxException;
 			if (exception == null)
 			{
-				exception = ex.InnerException is BoxException ? ex.InnerException as BoxException : null;
+				exception = ex?.InnerException is BoxException ? ex.InnerException as BoxException : null;
 			}
             
 			if (exception != null)
@@ -478,7 +479,8 @@ namespace Box.OutLook_AddIn.Managers
 			}
 			else
 			{
-				progressControl.UploadFailed(ex.InnerException);
+				// A task that completed with no file has no exception; a direct one may have no inner one.
+				progressControl.UploadFailed(ex?.InnerException ?? ex);
 			}
 		}
 
@@ -527,6 +529,7 @@ namespace Box.OutLook_AddIn.Managers
             catch (Exception ex)
             {
                 Logging.LogException(ex, Logging.GetModuleAndMethodName());    
+                progressControl.SharedLinkGenerationFailed(ex);
             }
 		}
 
@@ -581,9 +584,11 @@ namespace Box.OutLook_AddIn.Managers
 		#region Local Functions
 		private string SaveAttachmentLocally(Outlook.Attachment attachment)
 		{
-			// The attachment's own file name is used in the shared temp folder, so the same name
-			// saved twice overwrites the earlier file.
-			var path = IOPath.Combine(DataStoreService.TempFolderPath(), attachment.FileName);
+			// The attachment keeps its own file name, the name it is uploaded with, in a folder of its
+			// own, so the same name saved twice does not overwrite the earlier file.
+			var folder = IOPath.Combine(DataStoreService.TempFolderPath(), Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(folder);
+			var path = IOPath.Combine(folder, attachment.FileName);
 			attachment.SaveAsFile(path);
 			return path;
 		}

@@ -112,11 +112,13 @@ namespace Box.OutLook_AddIn.Ribbon
                 if(composeManager != null)
                 {
                     // Multiselect is left off, so only the single FileName is uploaded.
-                    OpenFileDialog fileDialog = new OpenFileDialog();
-                    DialogResult dialogResult = fileDialog.ShowDialog();
-                    if(dialogResult == DialogResult.OK) {
-                        string filePath = fileDialog.FileName;
-                        composeManager.UploadFileAndAttach(filePath);
+                    using (OpenFileDialog fileDialog = new OpenFileDialog())
+                    {
+                        DialogResult dialogResult = fileDialog.ShowDialog();
+                        if(dialogResult == DialogResult.OK) {
+                            string filePath = fileDialog.FileName;
+                            composeManager.UploadFileAndAttach(filePath);
+                        }
                     }
                 }
             }

@@ -241,7 +241,7 @@ namespace Box.OutLook_AddIn.Util
 
             if (inspector != null)
             {
-                MailItem mailItem = inspector.CurrentItem;
+                MailItem mailItem = inspector.CurrentItem as MailItem;
 
                 try
                 {
