@@ -133,7 +133,7 @@ namespace Tests
         {
             var session = new OutlookSession();
             session.SignIn();
-            session.WriteFile("account/.service/profile", "name=New Name\navatar=http://127.0.0.1:9/avatar.png");
+            session.WriteFile("account/.service/profile", "name=New Name\navatar=file:///nonexistent/avatar.png");
             using (var form = new BoxSettingsForm())
             {
                 form.Show();
