@@ -39,15 +39,21 @@ namespace Tests
             return Directory.GetFiles(session.Account).Select(Path.GetFileName).OrderBy(name => name, StringComparer.Ordinal).ToArray();
         }
 
+        /// <summary>Chooses the root folder in the folder picker once it is loaded.</summary>
+        private static Step ChooseTheRootFolder()
+        {
+            return On<FolderPickerForm>(form =>
+            {
+                Until(() => Service<Box.Backstage.Managers.FilePickerViewManager>().LastBackStackItem() != null);
+                Get<Button>(form, "selectFolderButton").PerformClick();
+            });
+        }
+
         /// <summary>Saves to the root folder and closes the progress dialog once the files are there.</summary>
         private Steps SaveToRoot(params string[] expected)
         {
             return OnForms(
-                On<FolderPickerForm>(form =>
-                {
-                    Until(() => Service<Box.Backstage.Managers.FilePickerViewManager>().LastBackStackItem() != null);
-                    Get<Button>(form, "selectFolderButton").PerformClick();
-                }),
+                ChooseTheRootFolder(),
                 On<ReadUploadDialog>(dialog =>
                 {
                     Until(() => expected.All(name => AccountFiles().Contains(name)));
@@ -87,11 +93,7 @@ namespace Tests
             session.Application.Explorer.Selection.Set(inbox.Skip(3));
             string notes = Path.Combine(session.Account, "notes.txt");
             var steps = OnForms(
-                On<FolderPickerForm>(form =>
-                {
-                    Until(() => Service<Box.Backstage.Managers.FilePickerViewManager>().LastBackStackItem() != null);
-                    Get<Button>(form, "selectFolderButton").PerformClick();
-                }),
+                ChooseTheRootFolder(),
                 On<ReadUploadDialog>(dialog =>
                 {
                     Func<LinkLabel> newVersionLink = () => Get<Panel>(dialog, "uploadPanel").Controls.OfType<ReadUploadProgressControl>()
@@ -154,11 +156,7 @@ namespace Tests
             session.WriteFile("account/team.jpg", "old team");
             inbox[1].Display(false);
             var steps = OnForms(
-                On<FolderPickerForm>(form =>
-                {
-                    Until(() => Service<Box.Backstage.Managers.FilePickerViewManager>().LastBackStackItem() != null);
-                    Get<Button>(form, "selectFolderButton").PerformClick();
-                }),
+                ChooseTheRootFolder(),
                 On<ReadUploadDialog>(dialog =>
                 {
                     Func<ReadUploadProgressControl> control = () => Get<Panel>(dialog, "uploadPanel").Controls.OfType<ReadUploadProgressControl>().Single();

@@ -5,7 +5,6 @@ using System.Web;
 using System.Windows.Forms;
 using Box.Backstage.Services;
 using Box.Backstage.Utils;
-using Box.FileSharing;
 using Box.GlobalLibrary;
 
 namespace Box.Backstage.Forms
