@@ -15,7 +15,7 @@ using static Tests.OutlookSession;
 
 namespace Tests
 {
-    /// <summary>J2, J3, J4 and J13: sign-in, sign-out and the settings.</summary>
+    /// <summary>Sign-in, sign-out and the settings.</summary>
     public class AccountTests
     {
         private static string SessionFile(OutlookSession session)

@@ -16,7 +16,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Tests
 {
-    /// <summary>J5, J6 and J7: links to the service's files in a message being composed.</summary>
+    /// <summary>Links to the service's files in a message being composed.</summary>
     public class ComposeTests
     {
         private readonly OutlookSession session = new OutlookSession();

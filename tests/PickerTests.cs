@@ -11,7 +11,7 @@ using static Tests.OutlookSession;
 
 namespace Tests
 {
-    /// <summary>J11: the operations of the pickers, shown here in the folder picker.</summary>
+    /// <summary>The operations of the pickers, shown here in the folder picker.</summary>
     public class PickerTests
     {
         private readonly OutlookSession session = new OutlookSession();

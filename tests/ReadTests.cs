@@ -13,7 +13,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Tests
 {
-    /// <summary>J8, J9 and J10: saving the attachments of received messages to the service.</summary>
+    /// <summary>Saving the attachments of received messages to the service.</summary>
     public class ReadTests
     {
         private readonly OutlookSession session = new OutlookSession();

@@ -9,7 +9,7 @@ using static Tests.OutlookSession;
 
 namespace Tests
 {
-    /// <summary>J1 and J12: the add-in loads into Outlook with its ribbons or, in Outlook 2007, its command bar.</summary>
+    /// <summary>The add-in loads into Outlook with its ribbons or, in Outlook 2007, its command bar.</summary>
     public class StartTests
     {
         [Theory]
