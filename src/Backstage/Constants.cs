@@ -77,13 +77,13 @@ namespace Box.Backstage
         public static List<string> ValidEventTypes = new List<string> { "ITEM_CREATE", "ITEM_UPLOAD", "ITEM_DOWNLOAD", "ITEM_PREVIEW" };
 
         // Supported Document types
-        public static HashSet<string> Word2013Extenstions = new HashSet<string>
+        public static HashSet<string> Word2013Extensions = new HashSet<string>
         { 
             "doc", "docx", "docm", "xml", "htm","html","mht","mhtml",
             "dotx","dotm","dot", "rtf","txt", "odt", "wpd"
         };
 
-        public static HashSet<string> Word2010Extenstions = new HashSet<string>
+        public static HashSet<string> Word2010Extensions = new HashSet<string>
         { 
             "doc", "docx", "docm", "xml", "htm","html","mht","mhtml",
             "dotx","dotm","dot", "rtf","txt", "odt", "wps"
@@ -93,7 +93,7 @@ namespace Box.Backstage
         /// Duplicate literals such as "xlsm" and "iqy" are dropped by HashSet, which does not throw
         /// on repeats.
         /// </summary>
-        public static HashSet<string> Excel2013Extenstions = new HashSet<string>
+        public static HashSet<string> Excel2013Extensions = new HashSet<string>
         { 
             "xlsx", "xlsm", "xlsm", "xlsb","xlam", "xltx", "xltm",
             "xls","xla", "xlt", "xlm", "xlw","xml", "htm","html",
@@ -103,14 +103,14 @@ namespace Box.Backstage
             "rqy", "dbf", "xll", "xlb", "slk", "dif", "xlk", "back", "ods"
         };
 
-        public static HashSet<string> Excel2010Extenstions = new HashSet<string>
+        public static HashSet<string> Excel2010Extensions = new HashSet<string>
         { 
             "xps", "xml","xlw","xltx","xltm","xlt","xlsx","xlsm",
             "xlsb","xls","xlam","xla","txt","slk","prn","ods",
             "mht","mhtml","htm","html","dif","dbf","csv",
         };
 
-        public static HashSet<string> Ppt2013Extenstions = new HashSet<string>
+        public static HashSet<string> Ppt2013Extensions = new HashSet<string>
         { 
             "pptx", "ppt", "pptm", "ppsx","pps","ppsm","potx","pot","potm",
             "odp","xml","htm","html","mht","mhtml",
@@ -121,7 +121,7 @@ namespace Box.Backstage
         /// Same contents as the 2013 list. IsSupportedDocumentType picks this list when Outlook's
         /// version is "14.0".
         /// </summary>
-        public static HashSet<string> Ppt2010Extenstions = new HashSet<string>
+        public static HashSet<string> Ppt2010Extensions = new HashSet<string>
         { 
             "pptx", "ppt", "pptm", "ppsx","pps","ppsm","potx","pot","potm",
             "odp","xml","htm","html","mht","mhtml",

@@ -29,7 +29,7 @@ namespace Box.OutLook_AddIn
         CommandBars outLookCommandBars;
 
         // Box .Net menu items
-        private CommandBar boxDotNetComandBar;
+        private CommandBar boxDotNetCommandBar;
         private CommandBarButton boxNetLogo;
         private CommandBarPopup boxNetDropDown;
         private CommandBarButton boxNetLoginButton;
@@ -58,17 +58,17 @@ namespace Box.OutLook_AddIn
         public void CreateBoxCommandBar(CommandBars commandBars)
         {
             outLookCommandBars = commandBars;
-            boxDotNetComandBar = outLookCommandBars.Add(BOX_COMMAND_BAR_NAME, MsoBarPosition.msoBarTop, false, true);
-            boxDotNetComandBar.Visible = true;
+            boxDotNetCommandBar = outLookCommandBars.Add(BOX_COMMAND_BAR_NAME, MsoBarPosition.msoBarTop, false, true);
+            boxDotNetCommandBar.Visible = true;
 
             Icon icon = CommonFunctions.GetObject("share_from_box1") as Icon;
-            boxNetLogo = (CommandBarButton)boxDotNetComandBar.Controls.Add(MsoControlType.msoControlButton, missing, missing, missing, true);
+            boxNetLogo = (CommandBarButton)boxDotNetCommandBar.Controls.Add(MsoControlType.msoControlButton, missing, missing, missing, true);
             boxNetLogo.Style = MsoButtonStyle.msoButtonIcon;
             boxNetLogo.TooltipText = CommonFunctions.GetString("Box");
             SetImage(boxNetLogo, icon);
             boxNetLogo.Click += boxNetLogo_Click;
 
-            boxNetDropDown = (CommandBarPopup)boxDotNetComandBar.Controls.Add(MsoControlType.msoControlPopup, missing, missing, missing, true);
+            boxNetDropDown = (CommandBarPopup)boxDotNetCommandBar.Controls.Add(MsoControlType.msoControlPopup, missing, missing, missing, true);
             boxNetDropDown.Caption = BOX_DROPDOWN_NAME;
 
             bool signedIn = ServiceLocator.Instance.GetService<IAuthenticationService>().IsAuthenticated();

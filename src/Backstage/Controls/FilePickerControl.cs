@@ -131,8 +131,8 @@ namespace Box.Backstage.Controls
 
                 if (null != resource)
                 {
-                    BoxMessageBox confrimBox = new BoxMessageBox(MessageBoxButtons.OKCancel);
-                    DialogResult dialogResult = confrimBox.ShowDialogWithTitleAndInvoke("FilePickerDeleteTitle", "FilePickerConfirmDelete", resource.Name);
+                    BoxMessageBox confirmBox = new BoxMessageBox(MessageBoxButtons.OKCancel);
+                    DialogResult dialogResult = confirmBox.ShowDialogWithTitleAndInvoke("FilePickerDeleteTitle", "FilePickerConfirmDelete", resource.Name);
                     if (dialogResult == DialogResult.OK)
                     {
                         loadingImage.Visible = true;

@@ -232,7 +232,7 @@ namespace Box.Backstage.Utils
             // Outlook reports version "14.0" for the 2010 release. Any other version string uses
             // the 2013 list.
             var use2010 = AppVersion().Equals("14.0");
-            var extensions = use2010 ? Constants.Ppt2010Extenstions : Constants.Ppt2013Extenstions;
+            var extensions = use2010 ? Constants.Ppt2010Extensions : Constants.Ppt2013Extensions;
 
             return extensions.Contains(extension);
         }
@@ -241,8 +241,8 @@ namespace Box.Backstage.Utils
         {
             // Only the text after the last dot counts: "a.tar.gz" gives "gz", and "noext" gives
             // "". A name ending in a dot gives "", and a null name throws.
-            var telements = name.Split('.');
-            return (telements.Length <= 1) ? String.Empty : telements[telements.Length - 1].ToLower();
+            var elements = name.Split('.');
+            return (elements.Length <= 1) ? String.Empty : elements[elements.Length - 1].ToLower();
         }
 
         /// <summary>

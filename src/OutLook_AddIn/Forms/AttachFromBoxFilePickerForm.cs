@@ -13,7 +13,7 @@ using Box.FileSharing;
 namespace Box.OutLook_AddIn.Forms
 {
     /// <summary>
-    /// File picker form that is used to add attachments from Box. Gets displayed wheb user
+    /// File picker form that is used to add attachments from Box. Gets displayed when the user
     /// clicks "Attach from Box" button.
     /// </summary>
     public class AttachFromBoxFilePickerForm : Form

@@ -18,7 +18,7 @@ namespace Box.OutLook_AddIn.Forms
         private readonly ReadEmailViewManager _readManager;
         private readonly int _attachmentCount;
 
-        private delegate void UpdateUiDelegata();
+        private delegate void UpdateUiDelegate();
 
         public ReadUploadDialog(ReadEmailViewManager manager, int attachmentCount)
         {
@@ -68,7 +68,7 @@ namespace Box.OutLook_AddIn.Forms
             {
                 if (InvokeRequired)
                 {
-                    this.Invoke(new UpdateUiDelegata(() =>
+                    this.Invoke(new UpdateUiDelegate(() =>
                         {
                             progressControl = new ReadUploadProgressControl(request, this);
                             uploadPanel.Controls.Add(progressControl);

@@ -42,7 +42,7 @@ namespace Box.OutLook_AddIn.Forms
             // defaults only where stored settings exist.
             InitializeComponent();
             
-            InitlializeResources();
+            InitializeResources();
             ResetSettings();
             LoadSettings();
 
@@ -201,7 +201,7 @@ namespace Box.OutLook_AddIn.Forms
         /// <summary>
         /// Initializes the string resources.
         /// </summary>
-        private void InitlializeResources()
+        private void InitializeResources()
         {
             // Item1 is the numeric value (ValueMember) and Item2 the display text (DisplayMember).
             // The resource format receives the number as its first argument.
