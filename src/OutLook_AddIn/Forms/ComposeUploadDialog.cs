@@ -30,7 +30,7 @@ namespace Box.OutLook_AddIn.Forms
             InitializeComponent();
             InitializeResources();
             _composeManager = manager;
-            FormClosing += ComposeUploadAttachmentForm_FormClosing;
+            FormClosing += ComposeUploadDialog_FormClosing;
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace Box.OutLook_AddIn.Forms
         /// Asks for confirmation only when uploads are still pending. Answering Cancel keeps the
         /// dialog open; OK cancels every upload and lets it close.
         /// </summary>
-        private void ComposeUploadAttachmentForm_FormClosing(object sender, FormClosingEventArgs e)
+        private void ComposeUploadDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
             //only ask the user to confirm if closing the form manually with the X button
             if (DialogResult == DialogResult.None || DialogResult == DialogResult.Cancel)

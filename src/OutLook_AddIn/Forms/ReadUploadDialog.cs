@@ -27,21 +27,21 @@ namespace Box.OutLook_AddIn.Forms
             InitializeResources();
             _readManager = manager;
             uploadPanel.AutoScroll = true;
-            FormClosing += ReadEmailUploadAttachmentForm_FormClosing;
+            FormClosing += ReadUploadDialog_FormClosing;
         }
 
         /// <summary>
         /// Only a Cancel close with uploads still pending asks for confirmation; answering Cancel
         /// keeps the dialog open. Every path that lets the dialog close calls Subscribe again.
         /// </summary>
-        void ReadEmailUploadAttachmentForm_FormClosing(object sender, FormClosingEventArgs e)
+        void ReadUploadDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (DialogResult == DialogResult.Cancel && _readManager.ContainsPendingUploads())
             {
                 BoxMessageBox boxMessageBox = new BoxMessageBox(MessageBoxButtons.OKCancel);
-                DialogResult diagResult = boxMessageBox.ShowDialogWithInvoke("CancelConfirmationMessage");
+                DialogResult dialogResult = boxMessageBox.ShowDialogWithInvoke("CancelConfirmationMessage");
 
-                if (diagResult == DialogResult.Cancel)
+                if (dialogResult == DialogResult.Cancel)
                 {
                     e.Cancel = true;
                 }

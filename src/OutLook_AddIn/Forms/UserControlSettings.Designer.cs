@@ -40,19 +40,19 @@ namespace Box.OutLook_AddIn.Forms
             excludedTypesTextBox = new System.Windows.Forms.TextBox();
             enableLoggingCheckBox = new System.Windows.Forms.CheckBox();
             excludeFileTypesCheckBox = new System.Windows.Forms.CheckBox();
-            pictureBox8 = new System.Windows.Forms.PictureBox();
+            applicationPictureBox = new System.Windows.Forms.PictureBox();
             sendfilesUsingBoxCheckBox = new System.Windows.Forms.CheckBox();
             askBeforeSendCheckBox = new System.Windows.Forms.CheckBox();
             grpUploadingTo = new System.Windows.Forms.GroupBox();
-            pictureBox5 = new System.Windows.Forms.PictureBox();
+            uploadingToPictureBox = new System.Windows.Forms.PictureBox();
             defaultFolderLabel = new System.Windows.Forms.Label();
             defaultFolderSelectedCheckBox = new System.Windows.Forms.CheckBox();
             changeDefaultFolderButton = new System.Windows.Forms.Button();
             tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
             grpApplication.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(pictureBox8)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(applicationPictureBox)).BeginInit();
             grpUploadingTo.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(pictureBox5)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(uploadingToPictureBox)).BeginInit();
             tableLayoutPanel1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -64,7 +64,7 @@ namespace Box.OutLook_AddIn.Forms
             grpApplication.Controls.Add(excludedTypesTextBox);
             grpApplication.Controls.Add(enableLoggingCheckBox);
             grpApplication.Controls.Add(excludeFileTypesCheckBox);
-            grpApplication.Controls.Add(pictureBox8);
+            grpApplication.Controls.Add(applicationPictureBox);
             grpApplication.Controls.Add(sendfilesUsingBoxCheckBox);
             grpApplication.Controls.Add(askBeforeSendCheckBox);
             grpApplication.Location = new System.Drawing.Point(3, 96);
@@ -129,13 +129,13 @@ namespace Box.OutLook_AddIn.Forms
             excludeFileTypesCheckBox.UseVisualStyleBackColor = true;
             excludeFileTypesCheckBox.CheckedChanged += new System.EventHandler(chbExcludeFileTypes_CheckedChanged);
             // 
-            // pictureBox8
+            // applicationPictureBox
             // 
-            pictureBox8.Location = new System.Drawing.Point(15, 19);
-            pictureBox8.Name = "pictureBox8";
-            pictureBox8.Size = new System.Drawing.Size(48, 48);
-            pictureBox8.TabIndex = 0;
-            pictureBox8.TabStop = false;
+            applicationPictureBox.Location = new System.Drawing.Point(15, 19);
+            applicationPictureBox.Name = "applicationPictureBox";
+            applicationPictureBox.Size = new System.Drawing.Size(48, 48);
+            applicationPictureBox.TabIndex = 0;
+            applicationPictureBox.TabStop = false;
             // 
             // sendfilesUsingBoxCheckBox
             // 
@@ -159,7 +159,7 @@ namespace Box.OutLook_AddIn.Forms
             // 
             // grpUploadingTo
             // 
-            grpUploadingTo.Controls.Add(pictureBox5);
+            grpUploadingTo.Controls.Add(uploadingToPictureBox);
             grpUploadingTo.Controls.Add(defaultFolderLabel);
             grpUploadingTo.Controls.Add(changeDefaultFolderButton);
             grpUploadingTo.Location = new System.Drawing.Point(3, 3);
@@ -168,13 +168,13 @@ namespace Box.OutLook_AddIn.Forms
             grpUploadingTo.TabIndex = 0;
             grpUploadingTo.TabStop = false;
             // 
-            // pictureBox5
+            // uploadingToPictureBox
             // 
-            pictureBox5.Location = new System.Drawing.Point(15, 19);
-            pictureBox5.Name = "pictureBox5";
-            pictureBox5.Size = new System.Drawing.Size(16, 16);
-            pictureBox5.TabIndex = 0;
-            pictureBox5.TabStop = false;
+            uploadingToPictureBox.Location = new System.Drawing.Point(15, 19);
+            uploadingToPictureBox.Name = "uploadingToPictureBox";
+            uploadingToPictureBox.Size = new System.Drawing.Size(16, 16);
+            uploadingToPictureBox.TabIndex = 0;
+            uploadingToPictureBox.TabStop = false;
             // 
             // defaultFolderLabel
             // 
@@ -214,9 +214,9 @@ namespace Box.OutLook_AddIn.Forms
             this.Size = new System.Drawing.Size(430, 309);
             grpApplication.ResumeLayout(false);
             grpApplication.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(pictureBox8)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(applicationPictureBox)).EndInit();
             grpUploadingTo.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(pictureBox5)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(uploadingToPictureBox)).EndInit();
             tableLayoutPanel1.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -225,7 +225,7 @@ namespace Box.OutLook_AddIn.Forms
         #endregion
 
         private GroupBox grpApplication;
-        private PictureBox pictureBox8;
+        private PictureBox applicationPictureBox;
         private CheckBox sendfilesUsingBoxCheckBox;
         private CheckBox askBeforeSendCheckBox;
         private CheckBox excludeFileSmallerCheckBox;
@@ -235,7 +235,7 @@ namespace Box.OutLook_AddIn.Forms
         private CheckBox enableLoggingCheckBox;
         private LinkLabel lnkZipFiles;
         private GroupBox grpUploadingTo;
-        private PictureBox pictureBox5;
+        private PictureBox uploadingToPictureBox;
         private Label defaultFolderLabel;
         private CheckBox defaultFolderSelectedCheckBox;
         private Button changeDefaultFolderButton;

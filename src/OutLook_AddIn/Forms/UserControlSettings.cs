@@ -211,8 +211,8 @@ namespace Box.OutLook_AddIn.Forms
             excludeSizeComboBox.Items.Add(new Tuple<int, string>(20, string.Format(CommonFunctions.GetString("EXCLUDE_FILES_SMALLER_THAN"), 20)));
             excludeSizeComboBox.Items.Add(new Tuple<int, string>(50, string.Format(CommonFunctions.GetString("EXCLUDE_FILES_SMALLER_THAN"), 50)));
 
-            this.pictureBox8.Image = CommonFunctions.GetObject("options_settings_icon_48x48") as Image;
-            this.pictureBox5.Image = CommonFunctions.GetObject("_16_folder_private") as Image;
+            this.applicationPictureBox.Image = CommonFunctions.GetObject("options_settings_icon_48x48") as Image;
+            this.uploadingToPictureBox.Image = CommonFunctions.GetObject("_16_folder_private") as Image;
 
             grpApplication.Text = CommonFunctions.GetString("SettingsApplication");
 

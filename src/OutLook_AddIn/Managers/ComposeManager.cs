@@ -173,7 +173,7 @@ namespace Box.OutLook_AddIn.Managers
 			var resources = new List<BoxResource>();
 
 			//If the files already have shared links, we can simply add those links
-			var hasAccountsWithoutCorrectAccess = pickerResult.SelectedResources.Any(resource =>
+			var hasResourcesWithoutCorrectAccess = pickerResult.SelectedResources.Any(resource =>
 			{
 				if (resource.SharedLink != null)
 				{
@@ -261,7 +261,7 @@ namespace Box.OutLook_AddIn.Managers
 					}
 				});
 			}
-			if (hasAccountsWithoutCorrectAccess)
+			if (hasResourcesWithoutCorrectAccess)
 			{
 				// Called last, after every job is queued; a job may finish and call CloseWindow
 				// before this modal is shown.
@@ -411,21 +411,21 @@ namespace Box.OutLook_AddIn.Managers
 
 		    if (task != null)
 		    {
-		        task.ContinueWith((task1) =>
+		        task.ContinueWith((completedTask) =>
 		        {
                     // Success needs a completed task with a non-null response object; any other
                     // outcome is reported as canceled or as a failure.
-                    if (task1.Status != TaskStatus.Canceled && task1.Exception == null && task1.Result != null
-                        && task1.Result.ResponseObject != null)
+                    if (completedTask.Status != TaskStatus.Canceled && completedTask.Exception == null && completedTask.Result != null
+                        && completedTask.Result.ResponseObject != null)
                     {
-                        request.File = task1.Result.ResponseObject;
+                        request.File = completedTask.Result.ResponseObject;
                         request.Status = UploadStatus.CreatingLink;
-                        progressControl.UpdateProgressWithSuccess(task1.Result.ResponseObject);
+                        progressControl.UpdateProgressWithSuccess(completedTask.Result.ResponseObject);
                         GenerateAndInsertSharedLink(request, progressControl);
                     }
                     else
                     {
-                        if (task1.Status == TaskStatus.Canceled)
+                        if (completedTask.Status == TaskStatus.Canceled)
                         {
                             request.Status = UploadStatus.Canceled;
                             progressControl.CancelUpload();
@@ -434,7 +434,7 @@ namespace Box.OutLook_AddIn.Managers
                         {
                             request.Status = UploadStatus.Exception;
 
-                            HandleUploadException(task1.Exception, progressControl, request);
+                            HandleUploadException(completedTask.Exception, progressControl, request);
 
                         }
                     }

@@ -88,11 +88,11 @@ namespace Box.OutLook_AddIn.Ribbon
                 // nothing.
                 if(composeManager != null)
                 {
-                    Forms.AddFromBoxPickerResult newReceivedBoxResource = FilePickerViewManager.ShowAddFromBoxPicker();
+                    Forms.AddFromBoxPickerResult pickerResult = FilePickerViewManager.ShowAddFromBoxPicker();
                     // A null result means the picker closed without a choice.
-                    if(newReceivedBoxResource != null)
+                    if(pickerResult != null)
                     {
-                        composeManager.AttachBoxResource(newReceivedBoxResource);
+                        composeManager.AttachBoxResource(pickerResult);
                     }                   
                 }
             }
