@@ -146,8 +146,6 @@ namespace Box.OutLook_AddIn.Forms
                 }
             }
             Globals.ThisAddIn.Subscribe();
-            
-            Globals.ThisAddIn.Subscribe();
         }
 
         private void InitializeResources()
