@@ -202,11 +202,8 @@ namespace Box.OutLook_AddIn
                 imageList.Images.Add(newIcon);
 
                 // Transform the .NET image to an OLE StdPicture one.
-                // First get the icon as a .NET image.
-                Image image;
                 // Index 0 is the only image, the one just added.
-                image = imageList.Images[0];
-                button.Picture = CurrentHost.GetIPictureDispFromPicture(image);
+                button.Picture = CurrentHost.GetIPictureDispFromPicture(imageList.Images[0]);
 
                 // Generate the Mask which allows transparency.
 

@@ -208,8 +208,7 @@ namespace Box.Backstage.Controls
         /// </summary>
         void ItemListView_AfterLabelEdit(object sender, LabelEditEventArgs e)
         {
-            string newName = e.Label;
-            newName = (newName ?? string.Empty).Trim();
+            string newName = (e.Label ?? string.Empty).Trim();
             if (ItemListView.Items[e.Item].Tag == null) // New Folder
             {
                 // An empty or blank name for a new folder falls back to the default label. A blank

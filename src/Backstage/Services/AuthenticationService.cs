@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using Box.GlobalLibrary;
 using Box.FileSharing;
+using Box.FileSharing.Providers.V2;
 
 namespace Box.Backstage.Services
 {
@@ -70,12 +71,12 @@ namespace Box.Backstage.Services
             }
         }
 
-        static global::Box.FileSharing.Providers.V2.BoxV2 Client
+        static BoxV2 Client
         {
             get
             {
                 // The cast fails if the registered provider is not BoxV2.
-                return (global::Box.FileSharing.Providers.V2.BoxV2)ServiceLocator.Instance.GetService<IFileSharingProvider>();
+                return (BoxV2)ServiceLocator.Instance.GetService<IFileSharingProvider>();
             }
         }
 

@@ -92,8 +92,7 @@ namespace Box.Backstage.Utils
         private static string GetFullDocumentName()
         {
             // Always empty in Outlook, so every caller sees a document that has never been saved.
-            var fullDocumentName = String.Empty;
-            return fullDocumentName;
+            return String.Empty;
         }
 
         /// <summary>
@@ -133,9 +132,7 @@ namespace Box.Backstage.Utils
         /// <returns></returns>
         public static string DocumentName()
         {
-            var name = String.Empty;
-
-            return name;
+            return String.Empty;
         }
 
         public static void Merge(string fullPath)
@@ -292,8 +289,7 @@ namespace Box.Backstage.Utils
 
         public static string AppVersion()
         {
-            var appVersion = Globals.ThisAddIn.Application.Version;
-            return appVersion;
+            return Globals.ThisAddIn.Application.Version;
         }
 
         /// <summary>
@@ -302,8 +298,7 @@ namespace Box.Backstage.Utils
         /// <returns></returns>
         public static string AppName()
         {
-            var appName = "Outlook";
-            return appName;
+            return "Outlook";
         }
 
         /// <summary>
@@ -395,7 +390,7 @@ namespace Box.Backstage.Utils
             // or value means false. The key is opened per call and disposed.
             using (var settings = Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office"))
             {
-                return settings != null && settings.GetValue("EmailFooterDisabled") != null ? true : false;
+                return settings != null && settings.GetValue("EmailFooterDisabled") != null;
             }
         }
 
@@ -408,7 +403,7 @@ namespace Box.Backstage.Utils
             // prompt suppression on.
             using (var settings = Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office"))
             {
-                return settings != null && settings.GetValue("OutlookPromptDisabled") != null ? true : false;
+                return settings != null && settings.GetValue("OutlookPromptDisabled") != null;
             }
         }
 

@@ -324,16 +324,16 @@ namespace Box.OutLook_AddIn.Controls
 
             // Falls back to the "md" icon when the name has no extension or the extension has no
             // matching key.
-            int iconIndex = Backstage.Utils.CommonFunctions.GetImageList().Images.IndexOfKey("md");
-            string[] fileNameParts = _request.FileName.Split(new char[] { '.' });
+            int iconIndex = CommonFunctions.GetImageList().Images.IndexOfKey("md");
+            string[] fileNameParts = _request.FileName.Split('.');
 
             // Only the text after the last dot counts, e.g. "report.final.pdf" uses the "pdf" key;
             // a name with no dot keeps the fallback.
-            if (fileNameParts.Length > 1 && Backstage.Utils.CommonFunctions.GetImageList().Images.ContainsKey(fileNameParts[fileNameParts.Length - 1]))
+            if (fileNameParts.Length > 1 && CommonFunctions.GetImageList().Images.ContainsKey(fileNameParts[fileNameParts.Length - 1]))
             {
-                iconIndex = Backstage.Utils.CommonFunctions.GetImageList().Images.IndexOfKey(fileNameParts[fileNameParts.Length - 1]);
+                iconIndex = CommonFunctions.GetImageList().Images.IndexOfKey(fileNameParts[fileNameParts.Length - 1]);
             }
-            filePictureBox.Image = Backstage.Utils.CommonFunctions.GetImageList().Images[iconIndex];
+            filePictureBox.Image = CommonFunctions.GetImageList().Images[iconIndex];
 
         }
     }

@@ -279,7 +279,7 @@ namespace Box.OutLook_AddIn.Forms
             _pickerViewManager.AddFromBoxPickerResult = result;
             if (_pickerViewManager.LastBackStackItem().Parent != null)
             {
-                _pickerViewManager.LastViewedFolderId = ((BoxResource)_pickerViewManager.LastBackStackItem().Parent).Id;
+                _pickerViewManager.LastViewedFolderId = _pickerViewManager.LastBackStackItem().Parent.Id;
             }
             // An empty selection closes with Abort rather than OK, so callers can tell it apart
             // from a user cancel.

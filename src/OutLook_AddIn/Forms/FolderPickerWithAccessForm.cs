@@ -282,8 +282,7 @@ namespace Box.OutLook_AddIn.Forms
         {
             base.OnResize(e);
             // 60 px under the picker are kept for the access row and the buttons.
-            var topMargin = 60;
-            filePicker.ResizeControl(ClientSize, topMargin);
+            filePicker.ResizeControl(ClientSize, 60);
             // The access row sits above the buttons; with _defaultMargin 3, the label is 30 px
             // plus the button height above the bottom edge.
             accessLabel.Location = new Point(accessLabel.Location.X, ClientSize.Height - accessLabel.Height - cancelButton.Height - (_defaultMargin * 10));

@@ -459,7 +459,7 @@ namespace Box.OutLook_AddIn.Managers
 			var exception = ex as BoxException;
 			if (exception == null)
 			{
-				exception = ex?.InnerException is BoxException ? ex.InnerException as BoxException : null;
+				exception = ex?.InnerException as BoxException;
 			}
             
 			if (exception != null)

@@ -11,7 +11,6 @@ using System.Drawing;
 using Box.Backstage.Forms;
 using Box.OutLook_AddIn.Util;
 using System.Windows.Forms;
-using Box.Backstage.Utils;
 
 namespace Box.OutLook_AddIn.Ribbon
 {
@@ -159,7 +158,7 @@ namespace Box.OutLook_AddIn.Ribbon
                 {
                     // Non-mail items reach ValidAttachmentsCount as null through the "as" cast.
                     // Counts are summed, so messages with 2, 0 and 1 valid attachments give 3.
-                    int attachmentsCount = Globals.ThisAddIn.Application.ActiveExplorer().Selection.Cast<object>().Sum(t => {return OutlookUtils.ValidAttachmentsCount(t as Outlook.MailItem);});
+                    int attachmentsCount = Globals.ThisAddIn.Application.ActiveExplorer().Selection.Cast<object>().Sum(t => OutlookUtils.ValidAttachmentsCount(t as Outlook.MailItem));
 
                     if(attachmentsCount>0)
                     {

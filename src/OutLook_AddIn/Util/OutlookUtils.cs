@@ -142,8 +142,7 @@ namespace Box.OutLook_AddIn.Util
                     attachmentsToRemove = new List<Attachment>();
                     for (int i = 1; i <= attachments.Count; i++)
                     {
-                        Attachment attachment = null;
-                        attachment = attachments[i];
+                        Attachment attachment = attachments[i];
                         // Matching attachments are collected rather than deleted inside the loop,
                         // because deleting shifts the positions the loop is still walking.
                         if (indexes.Contains(attachment.Index))
