@@ -525,8 +525,8 @@ namespace Box.Backstage.Controls
 
         private void HomeButton_Click(object sender, EventArgs e)
         {
-             loadingImage.Visible = true;
-            PickerViewManager.LoadFolder("0");
+            loadingImage.Visible = true;
+            PickerViewManager.LoadFolder(Backstage.Constants.RootFolderId);
         }
 
         private void InitializeImageList()

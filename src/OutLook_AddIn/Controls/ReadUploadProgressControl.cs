@@ -103,7 +103,7 @@ namespace Box.OutLook_AddIn.Controls
         {
             // Builds the web address from the destination folder id and the uploaded file id, so
             // File must be set by the time this link is shown.
-            string foldersUrl = string.Format("https://account.box.com/files/0/f/{0}/1/f_{1}", _request.Destination.Id, _request.File.Id);
+            string foldersUrl = string.Format(Backstage.Constants.WebAppUrlScheme, _request.Destination.Id, _request.File.Id);
 
             Process.Start(foldersUrl);
         }

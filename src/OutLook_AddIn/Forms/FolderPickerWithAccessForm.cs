@@ -184,8 +184,8 @@ namespace Box.OutLook_AddIn.Forms
             if (FilePickerViewManager.LastBackStackItem() != null)
             {
 
-                // Folder id "0" gets all three access levels; Parent must not be null here.
-                if (FilePickerViewManager.LastBackStackItem().Parent.Id.Equals("0"))
+                // The root folder gets all three access levels; Parent must not be null here.
+                if (FilePickerViewManager.LastBackStackItem().Parent.Id.Equals(Backstage.Constants.RootFolderId))
                 {
                     accessComboBox.Items.Add(
                         new AccessComboItem(CommonFunctions.GetString("OpenAccessLabel"),
